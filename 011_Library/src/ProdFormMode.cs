@@ -7,6 +7,11 @@ namespace Library
     {
         StoreNone   = 0,
         StoreLocal  = 1,
-        StoreRemote = 2
+        StoreRemote = 2,
+        Create      = StoreNone,
+        New         = StoreNone,
+        Edit        = StoreLocal,
+        View        = StoreRemote,
+        Competitor  = StoreRemote
     }
 }

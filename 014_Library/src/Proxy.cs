@@ -273,5 +273,8 @@ namespace Library
    {
       UseLocal   = 0,
       UseService = 1,
+      Local      = UseLocal,
+      Service    = UseService,
+      Svc        = UseService,
    }
 }

@@ -15,12 +15,12 @@ namespace Library
     }
 
     /// <summary>
-    /// Keeps only the part after the last backslash, then trims characters and appends "..." until
+    /// Keeps only the part after the last backslash or slash, then trims characters and appends "..." until
     /// the UTF-8 byte count fits Length.
     /// </summary>
     public static string Name(string Input)
     {
-      string Result = Input.Substring(Input.LastIndexOf('\\')+1);
+      string Result = Input.Substring(Input.LastIndexOfAny(new char[] {'\\', '/'})+1);
       string Temp = Result;
       UTF8Encoding UTF8 = new UTF8Encoding();
       int Max = Length;
