@@ -3459,6 +3459,14 @@ public partial class Canvas
 	/// </summary>
 	protected class TheState
 	{
+		// Instance(s)
+		public ThePage page;
+		public TheMargin margin;
+		public TheCursor cursor;
+		public TheFont font;
+		public TheColor color;
+		public TheChain chain;
+
 		// Create
 		public TheState()
 		{

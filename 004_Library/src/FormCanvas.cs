@@ -36,8 +36,8 @@ public FormCanvas(string NameDocument, string NameDevice)
 	// CodeBase is a file URI; LocalPath turns it into a plain path so the resource file is looked
 	// for beside the assembly, not the working directory.
 	string FileObj = new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath;
-	// Keeps the trailing backslash, so FileRes joins directly.
-	FileObj = FileObj.Substring(0,FileObj.LastIndexOf('\\') + 1);
+	// Keeps the trailing separator, so FileRes joins directly.
+	FileObj = FileObj.Substring(0,FileObj.LastIndexOfAny(new char[] {'\\', '/'}) + 1);
 	string FileRes = FileObj + "LibCanvas.NETRes";
 	if (File.Exists(FileRes))
 	{

@@ -12,6 +12,22 @@ namespace Library
 
  public class CtrlLedger: Control
  {
+  // Cell coordinates by name; cells are 1-based
+  public int Col1 { get { return 1; } }
+  public int Col2 { get { return 2; } }
+  public int Col3 { get { return 3; } }
+  public int Col4 { get { return 4; } }
+  public int Col5 { get { return 5; } }
+  public int Col6 { get { return 6; } }
+  public int Col7 { get { return 7; } }
+  public int Col8 { get { return 8; } }
+  public int Col9 { get { return 9; } }
+  public int Col10 { get { return 10; } }
+  public int Row1 { get { return 1; } }
+  public int Row2 { get { return 2; } }
+  public int Row3 { get { return 3; } }
+  public int Row4 { get { return 4; } }
+
   VScrollBar ScrollV;
 
   int x_mouse , y_mouse;

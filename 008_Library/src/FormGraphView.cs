@@ -43,6 +43,40 @@ namespace Library
             // Windows Form Designer support
             //
             InitializeComponent();
+
+            // Preview above the buttons, with both angle handles turning about its centre.
+            bpos = new Point(31,10);
+            bsize = new Size(320,240);
+            aview = new MyAngle();
+            alight = new MyAngle();
+            aview.radius = alight.radius = 100;
+            aview.xbase = alight.xbase = bpos.X+bsize.Width/2;
+            aview.ybase = alight.ybase = bpos.Y+bsize.Height/2;
+            // The limits are Graph's own clamps.
+            aview.XMin = -25; aview.XMax = 25; aview.YMin = 0; aview.YMax = 20;
+            alight.XMin = -45; alight.XMax = 45; alight.YMin = -75; alight.YMax = -25;
+            irotate = new Bitmap[28];
+            for(int i=0;i<28;i++) irotate[i] = Handle(Color.Red);
+            ilight = Handle(Color.Yellow);
+            ititle = Handle(Color.Blue);
+            ilegend = Handle(Color.Green);
+            IName = System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().CodeBase).LocalPath) + System.IO.Path.DirectorySeparatorChar + "FormGraphView.Init";
+            Init = new InitFile();
+            Init.FileLoad(IName);
+            CheckRefresh.Checked = (Init.GetInt32("Refresh") == 1);
+        }
+
+        /// <summary>
+        /// A plain round handle image
+        /// </summary>
+        static Bitmap Handle(Color color)
+        {
+            Bitmap b = new Bitmap(16,16);
+            Graphics g = Graphics.FromImage(b);
+            g.FillEllipse(new SolidBrush(color),1,1,13,13);
+            g.DrawEllipse(Pens.Black,1,1,13,13);
+            g.Dispose();
+            return b;
         }
 
         /// <summary>

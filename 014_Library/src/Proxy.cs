@@ -96,7 +96,7 @@ namespace Library
          // CodeBase is a URI, so it goes through Uri to get a local path; the resource file is
          // searched for next to the assembly.
          the_directory = new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath;
-         the_directory = the_directory.Substring(0,the_directory.LastIndexOf('\\') + 1);
+         the_directory = the_directory.Substring(0,the_directory.LastIndexOfAny(new char[] {'\\', '/'}) + 1);
          the_file      = the_directory + "LibProxy.NETRes";
          if (File.Exists(the_file))
          {

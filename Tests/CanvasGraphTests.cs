@@ -1,0 +1,113 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
+using Library;
+using Xunit;
+
+namespace Tests
+{
+  public class CanvasGraphTests
+  {
+    private static Canvas TwoPages()
+    {
+      Canvas C = new Canvas();
+      C.PutText("Illustration for John Smith");
+      C.NewParagraph();
+      C.PutLine(1440, 2880, 10800, 2880, 20);
+      Bitmap B = new Bitmap(40, 30);
+      Graphics G = Graphics.FromImage(B);
+      G.Clear(Color.SteelBlue);
+      G.Dispose();
+      C.PutImage(1440, 3600, 2880, 2160, B, false);
+      C.NewPage();
+      C.PutText("Page two");
+      return C;
+    }
+
+    private static int DrawnPixels(Bitmap B, Color Background)
+    {
+      int N = 0;
+      for (int Y = 0; Y < B.Height; Y += 2)
+        for (int X = 0; X < B.Width; X += 2)
+          if (B.GetPixel(X, Y).ToArgb() != Background.ToArgb()) N++;
+      return N;
+    }
+
+    [Fact]
+    public void CanvasExportsPagesToPdfAndRoundTripsItsFile()
+    {
+      Canvas C = TwoPages();
+      Assert.Equal(2, C.PageTotal);
+      string Name = Path.GetTempFileName();
+      C.ExportToPDF(Name);
+      string Pdf = Encoding.ASCII.GetString(File.ReadAllBytes(Name));
+      Assert.StartsWith("%PDF", Pdf);
+      Assert.Equal(2, Regex.Matches(Pdf, @"/Type\s*/Page[^s]").Count);
+      Assert.Contains("/LZWDecode", Pdf);
+
+      C.FileOut(Name);
+      Canvas D = new Canvas();
+      D.FileIn(Name);
+      Assert.Equal(2, D.PageTotal);
+      Assert.True(DrawnPixels(D.Draw(1), Color.White) > 100);
+      Bitmap A = C.Draw(1), B = D.Draw(1);
+      Assert.Equal(A.Size, B.Size);
+      Assert.Equal(DrawnPixels(A, Color.White), DrawnPixels(B, Color.White));
+
+      File.WriteAllText(Name, "not a canvas file at all");
+      Assert.Throws<Exception>(() => new Canvas().FileIn(Name));
+    }
+
+    [Fact]
+    public void ULGraphDrawsEachGraphOfTheValues()
+    {
+      ProdProfile Profile = Install.Profile();
+      Packet Person = Install.Person(), In = Install.In();
+      for (int Age = 70; Age < 80; Age++) In["MW", Age] = 500m;
+      Packet Out = Install.Calc(Profile, Person, In, "Values");
+      Assert.Contains("TotalIncome", Out.GetString("GraphList"));
+      foreach (string Name in Out.GetString("GraphList").Split(','))
+      {
+        Packet Option = new Packet();
+        Option["Graph"] = Name;
+        Option["Theme"] = 1;
+        Graph G = new Graph();
+        ProdGraphLoad.Invoke(Install.Dir, Profile.GetString("ObjGraph"), Profile, Person, In, Out, Option, G);
+        Bitmap B = G.Draw(320, 240);
+        Assert.True(DrawnPixels(B, B.GetPixel(0, 0)) > 2000, Name);
+      }
+      Packet Bad = new Packet();
+      Bad["Graph"] = "Nothing";
+      Bad["Theme"] = 0;
+      Exception X = Assert.Throws<Exception>(() => ProdGraphLoad.Invoke(Install.Dir, "ULGraph", Profile, Person, In, Out, Bad, new Graph()));
+      Assert.Contains("Graph \"Nothing\" not available", X.Message);
+    }
+
+    [Fact]
+    public void GraphRoundTripsItsFileAndLayout()
+    {
+      Graph G = new Graph();
+      G.DataAdd("Values", 1, 5, Color.Blue, 2);
+      for (int I = 1; I <= 5; I++) G.SetValue("Values", I, I * 1000.0);
+      G.AutoColumn();
+      G.AutoRow();
+      G.Layout = "View(-10.0,5.0)|Light(-30.0,-50.0)|Title(0.40,0.20)|Legend(0.70,0.30)";
+      Assert.Equal("View(-10.0,5.0)|Light(-30.0,-50.0)|Title(0.40,0.20)|Legend(0.70,0.30)", G.Layout);
+      G.Layout = "View(-99.0,5.0)";
+      Assert.Equal(-25f, G.ViewX);
+      Exception X = Assert.Throws<Exception>(() => G.Layout = "View(1.0 5.0)");
+      Assert.Contains("Invalid \"Layout\"", X.Message);
+
+      string Name = Path.GetTempFileName();
+      G.FileOut(Name);
+      Graph H = new Graph();
+      H.FileIn(Name);
+      Assert.Equal(G.Layout, H.Layout);
+      Assert.Equal(3000.0, H.GetValue("Values", 3));
+      Bitmap A = G.Draw(320, 240), B = H.Draw(320, 240);
+      Assert.Equal(DrawnPixels(A, A.GetPixel(0, 0)), DrawnPixels(B, B.GetPixel(0, 0)));
+    }
+  }
+}
