@@ -1,5 +1,8 @@
 using System;
+using System.IO;
 using System.Reflection;
+using System.Windows.Forms;
+using System.Xml;
 using Library;
 
 namespace Library
@@ -51,6 +54,28 @@ namespace Library
 			}
 			if ( Error.Length > 0 ) {
                 throw new Exception ( "ProdPrintLoad.Invoke - " + Error ) ;
+			}
+		}
+
+		/*
+		++
+			Function: Service
+		--
+		*/
+		static public void Service ( Form Parent , ProxySetup proxy_setup , string the_gate , string the_key , string the_product , string the_format , Packet DataPerson , Packet DataIn , Packet DataOut , Packet DataOption , Canvas TheCanvas )
+		{
+			try {
+			    XmlDocument markup = ProdService.Call ( Parent , proxy_setup , the_gate , the_key , "Product" , "ObjectPrint" ,
+			        "\t\t<Product Data=\"" + the_product + "\" />\r\n\t\t<Format Data=\"" + the_format + "\" />\r\n\t\t<Personal>\r\n" +
+			        DataPerson.MarkupOut(false) + "\t\t</Personal>\r\n\t\t<In>\r\n" + DataIn.MarkupOut(false) + "\t\t</In>\r\n\t\t<Out>\r\n" + 
+			        DataOut.MarkupOut(false) + "\t\t</Out>\r\n\t\t<Option>\r\n" + DataOption.MarkupOut(false) + "\t\t</Option>\r\n" ) ;
+				byte[] buffer = ProdService.File ( markup ) ;
+				string path = Path.GetTempFileName() ;
+				File.WriteAllBytes ( path , buffer ) ;
+				TheCanvas.FileIn ( path ) ;
+				File.Delete ( path ) ;
+			} catch ( Exception exc ) {
+                throw new Exception ( "ProdPrintLoad.Service - " + exc.Message ) ;
 			}
 		}
 	}

@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.Text;
+using System.Windows.Forms;
 
 namespace Library
 {
@@ -204,6 +206,22 @@ namespace Library
       }
 
       return (string[])Result.ToArray(typeof(string));
+    }
+
+    /// <summary>
+    /// Replaces the profile with the one the product service sends.
+    /// </summary>
+    public void LoadService(Form parent, ProxySetup setup, string gate, string key)
+    {
+      try
+      {
+        byte[] Data = ProdService.File(ProdService.Call(parent, setup, gate, key, "Product", "Profile", string.Empty));
+        MarkupIn(new UTF8Encoding().GetString(Data), "Profile");
+      }
+      catch (Exception e)
+      {
+        throw new Exception("ProdProfile.LoadService - " + e.Message);
+      }
     }
 
   //------------------------------------------------------------
