@@ -391,9 +391,8 @@ namespace FormUL {
 						TextCRAge
 						);
 					}
-					// The age is read back from "CRAgeRider" in PushDataIn but written here as
-					// "CRAge".
-					DataIn["CRAge"] = a;
+					// The age is read back from "CRAgeRider" in PushDataIn.
+					DataIn["CRAgeRider"] = a;
 				}
 			}
 		}

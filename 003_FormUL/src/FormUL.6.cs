@@ -54,6 +54,7 @@ namespace FormUL
 				case ProdFormMode.Competitor:
 					if (DialogResult == System.Windows.Forms.DialogResult.OK)
 						{
+						PullDataDescribe();
 						if (DoOutput())
 							{
 							// The description is checked only after DoOutput succeeds, so output
@@ -965,13 +966,15 @@ namespace FormUL
 		
 		private void MainDemoModuleInvoke_Click(object sender, System.EventArgs args)
 			{
-			// Both demo items close the form with Retry.
-			DialogResult = System.Windows.Forms.DialogResult.Retry;
+			// Each demo item closes the form with Retry when it chooses the other mode.
+			if (p_mode != ProxyMode.Local)
+				DialogResult = System.Windows.Forms.DialogResult.Retry;
 			}
 		
 		private void MainDemoModuleService_Click(object sender, System.EventArgs e)
 			{
-			DialogResult = System.Windows.Forms.DialogResult.Retry;
+			if (p_mode != ProxyMode.Service)
+				DialogResult = System.Windows.Forms.DialogResult.Retry;
 			}
 
 		private void MainHelpContents_Click(object sender, System.EventArgs e)

@@ -422,7 +422,7 @@ private System.Windows.Forms.MenuItem MainHelpLine0;
 			TheSizer.Reset();
 
 			// Store ------------
-			TheStore.FileDir = RPath+"Storage\\";
+			TheStore.FileDir = RPath+"Storage"+Path.DirectorySeparatorChar;
 			TheStore.FilePrefix = string.Empty;
 			TheStore.FileName = string.Empty;
 
@@ -445,7 +445,7 @@ private System.Windows.Forms.MenuItem MainHelpLine0;
 			}
 
 			// Internet ------------
-			OnlineHelp = "Help\\Help_UL.html";
+			OnlineHelp = Path.Combine(Path.Combine(RPath,"Help"),"Help_UL.html");
 
 			// Dialog ------------
 			Form SplashForm = System.Windows.Forms.Form.ActiveForm;

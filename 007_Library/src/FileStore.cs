@@ -79,7 +79,7 @@ namespace Library {
                 // "C:\Store\CfgMy_Set.XML" becomes "CfgMy_Set", then "My_Set", then "My Set" at
                 // the Add below.
                 FileName = FileName.Substring(0, FileName.LastIndexOf('.'));
-                FileName = FileName.Substring(FileName.LastIndexOf('\\') + 1);
+                FileName = FileName.Substring(FileName.LastIndexOfAny(new char[] {'\\', '/'}) + 1);
                 if (this.FilePrefix.Length > 0) {
                     FileName = FileName.Substring(this.FilePrefix.Length);
                 }

@@ -156,9 +156,9 @@ namespace Library {
 		}
 
 		public void Create() {
-			// The folder created is FileDir cut at its last backslash, so "C:\Data\out" creates
-			// "C:\Data". With no backslash, LastIndexOf gives -1 and Substring throws.
-			System.IO.Directory.CreateDirectory(FileDir.Substring(0, FileDir.LastIndexOf("\\")));
+			// The folder created is FileDir cut at its last separator, so "C:\Data\out" creates
+			// "C:\Data". With no separator, LastIndexOfAny gives -1 and Substring throws.
+			System.IO.Directory.CreateDirectory(FileDir.Substring(0, FileDir.LastIndexOfAny(new char[] {'\\', '/'})));
 		}
 	}
 }
