@@ -1,0 +1,197 @@
+using System;
+using System.Collections;
+using System.Reflection;
+using System.Windows.Forms;
+using Library;
+using Xunit;
+
+namespace Tests
+{
+  /// <summary>
+  /// Opens the dialog through ProdFormLoad.Invoke from an active splash form, as the host does, and
+  /// drives it with a timer once it shows: fields are typed and the handlers the dialog wires to
+  /// them are called.
+  /// </summary>
+  public class FormTests
+  {
+    internal static object Get(Form F, string Name)
+    {
+      return F.GetType().GetField(Name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(F);
+    }
+
+    internal static void Call(Form F, string Name)
+    {
+      F.GetType().GetMethod(Name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(F, new object[] { null, EventArgs.Empty });
+      Application.DoEvents();
+    }
+
+    internal static void Type(Form F, string Name, string Text, string Leave)
+    {
+      ((Control)Get(F, Name)).Text = Text;
+      if (Leave != null) Call(F, Leave);
+    }
+
+    internal static void Page(Form F, string Name)
+    {
+      ((TabControl)Get(F, "TabBase")).SelectedTab = (TabPage)Get(F, Name);
+      Application.DoEvents();
+    }
+
+    /// <summary>
+    /// Runs the dialog in the mode with the packets; drive gets the dialog once it is open, which is
+    /// then closed. Any other form that opens meanwhile (a question or a message) is closed and its
+    /// text kept.
+    /// </summary>
+    internal static DialogResult Run(ProdFormMode Mode, Packet[] Data, Canvas Pages, ArrayList Graphs, Action<Form> Drive, ArrayList Messages)
+    {
+      Form Splash = new Form();
+      Splash.Tag = "Splash";
+      DialogResult Result = DialogResult.None;
+      Exception Error = null;
+      Timer T = new Timer();
+      T.Interval = 300;
+      bool Driven = false;
+      T.Tick += delegate
+      {
+        foreach (Form F in Application.OpenForms)
+        {
+          if ((F.GetType().FullName == "FormUL.FormUL") && F.Visible && !Driven)
+          {
+            Driven = true;
+            F.BeginInvoke(new MethodInvoker(delegate
+            {
+              try { Drive(F); } catch (Exception E) { Error = E; }
+              F.BeginInvoke(new MethodInvoker(F.Close));
+            }));
+            return;
+          }
+          if ((F != Splash) && (F.GetType().FullName != "FormUL.FormUL") && F.Visible)
+          {
+            Messages.Add(F.Text);
+            F.Close();
+            return;
+          }
+        }
+      };
+      Splash.Shown += delegate
+      {
+        Splash.Activate();
+        Application.DoEvents();
+        T.Start();
+        try
+        {
+          Result = ProdFormLoad.Invoke(Install.Dir, "FormUL", Mode, Data[0], Data[1], Data[2], Data[3], Data[4], Data[5], Pages, Graphs, ProxyMode.UseLocal, new ProxySetup(), States());
+        }
+        catch (Exception E) { Error = E; }
+        T.Stop();
+        Splash.Close();
+      };
+      Application.Run(Splash);
+      if (Error != null) throw new Exception(Error.ToString());
+      return Result;
+    }
+
+    internal static StateList States()
+    {
+      StateList S = new StateList();
+      S.States.Add(new StateItem("CA", "California"));
+      S.States.Add(new StateItem("MT", "Montana"));
+      S.States.Add(new StateItem("NY", "New York"));
+      S.Default = "CA";
+      return S;
+    }
+
+    internal static void EnterCase(Form F)
+    {
+      Page(F, "PageAgent");
+      Type(F, "TextAgentNameFirst", "Ann", null);
+      Type(F, "TextAgentNameLast", "Agent", null);
+      Page(F, "PageClient");
+      Type(F, "TextClientNameFirst", "John", null);
+      Type(F, "TextClientNameLast", "Smith", null);
+      Type(F, "TextClientAge", "45", "TextClientAge_Leave");
+      Page(F, "PageProduct");
+      Page(F, "PageCoverage");
+      Type(F, "TextAmount", "100000", "TextAmount_Leave");
+      Page(F, "PageOutlay");
+      Type(F, "TextMP", "1500", "TextMP_Leave");
+    }
+
+    [Fact]
+    public void DialogRunsACaseFromClientToPreview()
+    {
+      Packet[] Data = { new Packet(), new Packet(), new Packet(), new Packet(), new Packet(), new Packet() };
+      ArrayList Messages = new ArrayList();
+      Packet Guide = null, Out = null;
+      int PageCount = 0;
+      Run(ProdFormMode.Create, Data, new Canvas(), new ArrayList(), delegate(Form F)
+      {
+        EnterCase(F);
+        Assert.Single(((ComboBox)Get(F, "DropProduct")).Items);
+        Guide = (Packet)Get(F, "DataGuide");
+        Assert.True(Guide.GetDecimal("MAP") > 0);
+        Assert.NotEqual("$0.00", ((Control)Get(F, "LabelMAPValue")).Text);
+        Page(F, "PageSummary");
+        Page(F, "PageGraph");
+        Page(F, "PagePreview");
+        Out = (Packet)Get(F, "DataOut");
+        PageCount = ((Canvas)Get(F, "TheCanvas")).PageTotal;
+      }, Messages);
+      Assert.Equal(1500m, Out.GetDecimal("AP", 45));
+      Assert.True(Out.GetDecimal("IAV", 55) > 10000m);
+      Assert.True(PageCount >= 4, PageCount.ToString());
+    }
+    [Fact]
+    public void DialogSavesTheCaseWithItsRiderAndKeepsTheModule()
+    {
+      string Saved = Install.Dir + "Storage" + System.IO.Path.DirectorySeparatorChar + "Smith,_John.XML";
+      System.IO.File.Delete(Saved);
+      Packet[] Data = { new Packet(), new Packet(), new Packet(), new Packet(), new Packet(), new Packet() };
+      Packet In = null;
+      DialogResult Module = DialogResult.Abort;
+      Run(ProdFormMode.Create, Data, new Canvas(), new ArrayList(), delegate(Form F)
+      {
+        EnterCase(F);
+        Page(F, "PageRider");
+        ((CheckBox)Get(F, "CheckCR")).Checked = true;
+        Type(F, "TextCRUnits", "2", null);
+        Type(F, "TextCRAge", "5", null);
+        Call(F, "MainFileSave_Click");
+        In = (Packet)Get(F, "DataIn");
+        Call(F, "MainDemoModuleInvoke_Click");
+        Module = F.DialogResult;
+      }, new ArrayList());
+      Assert.Equal(5, In.GetInt32("CRAgeRider"));
+      Assert.Equal(DialogResult.None, Module);
+      ArrayList Case = FileStore.Load(Install.Dir + "Storage" + System.IO.Path.DirectorySeparatorChar, string.Empty, "Smith, John");
+      Assert.Equal(5, ((Packet)Case[2]).GetInt32("CRAgeRider"));
+      System.IO.File.Delete(Saved);
+    }
+
+    [Fact]
+    public void ViewModeShowsACaseAndHandsBackItsResults()
+    {
+      Packet[] Data = { new Packet(), new Packet(), Install.Person(), Install.In(), new Packet(), new Packet() };
+      Data[0]["ProductIndex"] = "UL1";
+      Data[2]["ClientSex"] = 1;
+      Data[5]["PageLedger"] = 1;
+      Canvas Pages = new Canvas();
+      ArrayList Graphs = new ArrayList();
+      ArrayList Messages = new ArrayList();
+      DialogResult Result = Run(ProdFormMode.View, Data, Pages, Graphs, delegate(Form F)
+      {
+        Assert.Null(Get(F, "PageClient").GetType().GetProperty("Parent").GetValue(Get(F, "PageClient")));
+        Page(F, "PageSummary");
+        Page(F, "PageDescription");
+        Type(F, "TextDescription", "Competing case", null);
+        ((Button)Get(F, "PushOK")).PerformClick();
+      }, Messages);
+      Assert.Equal(DialogResult.OK, Result);
+      Assert.Empty(Messages);
+      Assert.Equal("Competing case", Data[1].GetString("Description"));
+      Assert.True(Pages.PageTotal >= 2);
+      Assert.Equal(3, Graphs.Count);
+      Assert.Equal(1, Data[2].GetInt32("ClientSex"));
+    }
+  }
+}
