@@ -14,16 +14,16 @@ namespace FormUL
 			{
 			Label LabelAbout = new Label();
 			LabelAbout.Location = new Point(16, 16);
-			LabelAbout.Size = new Size(288, 64);
-			LabelAbout.Text = "Universal Life Illustration\r\nVersion " + Assembly.GetExecutingAssembly().GetName().Version.ToString() + "\r\n\r\nIllustrations are not contracts; values are not guaranteed unless so marked.";
+			LabelAbout.Size = new Size(288, 40);
+			LabelAbout.Text = "Universal Life Illustration\r\nVersion " + Assembly.GetExecutingAssembly().GetName().Version.ToString();
 			Button PushOK = new Button();
 			PushOK.DialogResult = DialogResult.OK;
-			PushOK.Location = new Point(128, 88);
+			PushOK.Location = new Point(128, 64);
 			PushOK.Size = new Size(64, 24);
 			PushOK.Text = "OK";
 			AcceptButton = PushOK;
 			CancelButton = PushOK;
-			ClientSize = new Size(320, 124);
+			ClientSize = new Size(320, 100);
 			Controls.AddRange(new Control[] { LabelAbout, PushOK });
 			FormBorderStyle = FormBorderStyle.FixedDialog;
 			MaximizeBox = false;

@@ -578,7 +578,18 @@ public partial class Canvas
 			p.PrinterName = name;
 			if(p.IsValid == true)
 			{
-				gtest = p.CreateMeasurementGraphics();
+				try
+				{
+					gtest = p.CreateMeasurementGraphics();
+				}
+				catch(NotImplementedException)
+				{
+					// Mono has no measurement graphics for a printer, and its printer pixel is a
+					// point: text is measured on a bitmap at 72 dpi instead.
+					Bitmap b = new Bitmap(1,1);
+					b.SetResolution(72,72);
+					gtest = Graphics.FromImage(b);
+				}
 				gtest.PageUnit = GraphicsUnit.Pixel;
 				device.name = p.PrinterName;
 				// PaperSize is in hundredths of an inch; for example, 850 * 1440 / 100 = 12240
@@ -2464,7 +2475,9 @@ public partial class Canvas
 		// Center paper on device
 		g.ResetTransform();
 		// Centers the paper on the printable area. Paper twips are converted to device pixels
-		// before subtracting from the visible bounds.
+		// before subtracting from the visible bounds. Mono's printer graphics has empty bounds,
+		// and its page starts at the paper's corner.
+		if(!g.VisibleClipBounds.IsEmpty)
 		g.TranslateTransform((g.VisibleClipBounds.Width - device.paper.area.Width * device.paper.print.Width / 1440) / 2f,(g.VisibleClipBounds.Height - device.paper.area.Height * device.paper.print.Height / 1440) / 2f);
 
 		// Images

@@ -77,7 +77,7 @@ namespace Service
         string Temp = Path.GetTempFileName();
         ResFile R = new ResFile();
         R.Make(Temp);
-        R.Insert(Temp, new string[] { Dir + "DRASALOR.NETRes", Dir + "DRASALOR_UL.NETRes" }, ResCompress.LZW);
+        R.Insert(Temp, new string[] { Dir + "DRASALOR.NETRes", Dir + "DRASALOR_UL.NETRes" }, ResCompress.None);
         return File(Temp);
       }
 
