@@ -39,10 +39,10 @@ namespace Tests
 
     /// <summary>
     /// Runs the dialog in the mode with the packets; drive gets the dialog once it is open, which is
-    /// then closed. Any other form that opens meanwhile (a question or a message) is closed and its
-    /// text kept.
+    /// then closed. Any other form that opens meanwhile is handed to other, or (a question or a
+    /// message) closed with its text kept.
     /// </summary>
-    internal static DialogResult Run(ProdFormMode Mode, Packet[] Data, Canvas Pages, ArrayList Graphs, Action<Form> Drive, ArrayList Messages)
+    internal static DialogResult Run(ProdFormMode Mode, Packet[] Data, Canvas Pages, ArrayList Graphs, Action<Form> Drive, ArrayList Messages, Func<Form, bool> Other = null)
     {
       Form Splash = new Form();
       Splash.Tag = "Splash";
@@ -65,7 +65,7 @@ namespace Tests
             }));
             return;
           }
-          if ((F != Splash) && (F.GetType().FullName != "FormUL.FormUL") && F.Visible)
+          if ((F != Splash) && (F.GetType().FullName != "FormUL.FormUL") && F.Visible && ((Other == null) || !Other(F)))
           {
             Messages.Add(F.Text);
             F.Close();
@@ -192,6 +192,64 @@ namespace Tests
       Assert.True(Pages.PageTotal >= 2);
       Assert.Equal(3, Graphs.Count);
       Assert.Equal(1, Data[2].GetInt32("ClientSex"));
+    }
+
+    [Fact]
+    public void AdditionalInsuredsAreAddedEditedDeletedAndReachTheResults()
+    {
+      Packet[] Data = { new Packet(), new Packet(), new Packet(), new Packet(), new Packet(), new Packet() };
+      Queue Insureds = new Queue(new string[][] { new string[] { "Jane", "40", "50000" }, new string[] { "Bob", "50", "30000" }, new string[] { null, null, "60000" } });
+      Packet In = null, Out = null;
+      string Listed = null, Reopened = null;
+      ArrayList Seen = new ArrayList();
+      int Pages = 0;
+      Run(ProdFormMode.Create, Data, new Canvas(), new ArrayList(), delegate(Form F)
+      {
+        EnterCase(F);
+        Page(F, "PageRider");
+        Call(F, "PushAIRAdd_Click");
+        Call(F, "PushAIRAdd_Click");
+        ListBox List = (ListBox)Get(F, "ListAIR");
+        List.SelectedIndex = 0;
+        Call(F, "PushAIREdit_Click");
+        List.SelectedIndex = 1;
+        Call(F, "PushAIRDelete_Click");
+        Listed = string.Join(",", new ArrayList(List.Items).ToArray());
+        Page(F, "PageSummary");
+        Page(F, "PagePreview");
+        In = (Packet)Get(F, "DataIn");
+        Out = (Packet)Get(F, "DataOut");
+        Pages = ((Canvas)Get(F, "TheCanvas")).PageTotal;
+        Call(F, "MainFileSave_Click");
+        F.GetType().GetMethod("StoreReset", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(F, null);
+        F.GetType().GetMethod("StoreArrayIn", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(F, new object[] { FileStore.Load(Install.Dir + "Storage" + System.IO.Path.DirectorySeparatorChar, string.Empty, "Smith, John") });
+        Reopened = string.Join(",", new ArrayList(List.Items).ToArray());
+      }, new ArrayList(), delegate(Form A)
+      {
+        if (A.GetType().Name != "FormAIR") return false;
+        if (Seen.Contains(A)) return true;
+        Seen.Add(A);
+        string[] Next = (string[])Insureds.Dequeue();
+        if (Next[0] != null)
+        {
+          ((Control)Get(A, "TextAIRNameFirst")).Text = Next[0];
+          ((Control)Get(A, "TextAIRNameLast")).Text = "Doe";
+          ((Control)Get(A, "TextAIRAge")).Text = Next[1];
+        }
+        ((Control)Get(A, "TextAIRAmount")).Text = Next[2];
+        A.BeginInvoke(new MethodInvoker(((Button)Get(A, "PushOK")).PerformClick));
+        return true;
+      });
+      System.IO.File.Delete(Install.Dir + "Storage" + System.IO.Path.DirectorySeparatorChar + "Smith,_John.XML");
+      Assert.Equal("Jane Doe", Listed);
+      Assert.Equal("Jane Doe", Reopened);
+      Assert.Equal(1, In.SizeArray("AIR"));
+      Packet Jane = (Packet)In["AIR", 0];
+      Assert.Equal(60000m, Jane.GetDecimal("DBA", 40));
+      Assert.Equal(60000m, Jane.GetDecimal("DBA", 99));
+      Packet Alone = Install.Calc(Install.Profile(), Install.Person(), Install.In(), "Values");
+      Assert.True(Out.GetDecimal("IAV", 50) < Alone.GetDecimal("IAV", 50));
+      Assert.True(Pages >= 4);
     }
   }
 }

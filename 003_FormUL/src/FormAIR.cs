@@ -41,14 +41,14 @@ public class FormAIR : Form {
    private System.Windows.Forms.TextBox TextAIRFlatYears;
    private System.Windows.Forms.Label LabelAIRFlatYears;
    private System.Windows.Forms.TextBox TextAIRFlatAmount;
-   private System.Windows.Forms.ComboBox DropAIRTable;
+   internal System.Windows.Forms.ComboBox DropAIRTable;
    private System.Windows.Forms.Label LabelAIRTable;
-   private System.Windows.Forms.ComboBox DropAIRClass;
+   internal System.Windows.Forms.ComboBox DropAIRClass;
    private System.Windows.Forms.Label LabelAIRClass;
    private System.Windows.Forms.Button PushAIRAmountView;
    private System.Windows.Forms.TextBox TextAIRAmount;
    private System.Windows.Forms.Label LabelAIRAmount;
-   private System.Windows.Forms.ComboBox DropAIRADBExtra;
+   internal System.Windows.Forms.ComboBox DropAIRADBExtra;
    private System.Windows.Forms.Label LabelAIRADBExtra;
    private System.Windows.Forms.TextBox TextAIRADBAmount;
    private System.Windows.Forms.Label LabelAIRADBAmount;
@@ -60,7 +60,7 @@ public class FormAIR : Form {
    private System.ComponentModel.Container components = null;
 	#endregion
 	#region Constructor
-    public FormAIR(float grow_rate)
+    public FormAIR(float grow_rate, ProdProfile profile)
    {
       InitializeComponent();
 		// Built after InitializeComponent, so the form it is handed already holds all its
@@ -68,6 +68,15 @@ public class FormAIR : Form {
 		TheSizer = new Library.Sizer(this) ; //Tell it what form it gets
       // Kept for Load, where scaling is applied; the constructor does not apply it.
       GrowRate=grow_rate;
+      Profile=profile;
+      // A birth date may be any day up to today.
+      DateAIRDOB.MaxDate = DateTime.Today;
+      DateAIRDOB.Value = DateTime.Today;
+      CheckAIRDOB.CheckedChanged += new System.EventHandler(this.Check_CheckedChanged);
+      CheckAIRFlat.CheckedChanged += new System.EventHandler(this.Check_CheckedChanged);
+      CheckAIRADB.CheckedChanged += new System.EventHandler(this.Check_CheckedChanged);
+      PushAIRAmountView.Click += new System.EventHandler(this.PushAIRAmountView_Click);
+      PushOK.Click += new System.EventHandler(this.PushOK_Click);
 	}
 	#endregion Constructor
 	#region Dispose
@@ -536,6 +545,153 @@ public class FormAIR : Form {
 	private void FormAIR_Load(object sender, System.EventArgs e) {
 		TheSizer.Update(GrowRate) ;
 		TheSizer.FormSize(GrowRate); //Size it last
+		PushData();
 	}
+
+	#region Data
+	/// <summary>
+	/// The insured: handed in to edit, and handed back on OK
+	/// </summary>
+	public Packet TheAIR;
+	private ProdProfile Profile;
+	private MyAge TheAge = new MyAge();
+	private decimal[] DBA = new decimal[100];
+
+	private void PushData() {
+		foreach (ComboBox drop in new ComboBox[] {DropAIRClass, DropAIRTable, DropAIRADBExtra}) {
+			if (drop.SelectedIndex == -1 && drop.Items.Count > 0) drop.SelectedIndex = 0;
+		}
+		if (TheAIR != null) {
+			TextAIRNameFirst.Text = TheAIR.GetString("AIRNameFirst");
+			TextAIRNameMiddle.Text = TheAIR.GetString("AIRNameMiddle");
+			TextAIRNameLast.Text = TheAIR.GetString("AIRNameLast");
+			CheckAIRDOB.Checked = TheAIR.TestValue("AIRDOB");
+			if (CheckAIRDOB.Checked) DateAIRDOB.Value = TheAIR.GetDateTime("AIRDOB");
+			TextAIRAge.Text = TextForm.SetInteger(TheAIR.GetInt32("AIRAge"));
+			RadioAIRSexFemale.Checked = TheAIR.GetInt32("AIRSex") == SexType.Female;
+			RadioAIRSexMale.Checked = !RadioAIRSexFemale.Checked;
+			CheckAIRFlat.Checked = TheAIR.GetBoolean("Flat");
+			TextAIRFlatAmount.Text = TextForm.SetDollar(TheAIR.GetDecimal("FlatAmount"), 2);
+			TextAIRFlatYears.Text = TextForm.SetInteger(TheAIR.GetInt32("FlatYears"));
+			for (int y = 0; y < DBA.Length; ++y) DBA[y] = TheAIR.GetDecimal("DBA", y);
+			TextAIRAmount.Text = TextForm.SetDollar(DBA[TheAIR.GetInt32("AIRAge")], 0);
+			CheckAIRADB.Checked = TheAIR.GetBoolean("ADB");
+			TextAIRADBAmount.Text = TextForm.SetDollar(TheAIR.GetDecimal("ADBAmount"), 0);
+		}
+		Check_CheckedChanged(null, EventArgs.Empty);
+	}
+
+	private void Check_CheckedChanged(object sender, System.EventArgs e) {
+		DateAIRDOB.Enabled = CheckAIRDOB.Checked;
+		TextAIRAge.Enabled = !CheckAIRDOB.Checked;
+		TextAIRFlatAmount.Enabled = TextAIRFlatYears.Enabled = CheckAIRFlat.Checked;
+		CheckAIRADB.Enabled = Profile.Exists("AIR().ADB().Root");
+		TextAIRADBAmount.Enabled = DropAIRADBExtra.Enabled = CheckAIRADB.Enabled && CheckAIRADB.Checked;
+	}
+
+	/// <summary>
+	/// The insured's issue age, from the birth date on the product's age basis or as typed
+	/// </summary>
+	private int IssueAge() {
+		if (!CheckAIRDOB.Checked) return TextForm.GetInt32(TextAIRAge.Text);
+		TheAge.Changed(DateAIRDOB.Value);
+		return (Profile.GetInt32("Age().Mode") == 1) ? TheAge.AgeNearest : TheAge.AgeLast;
+	}
+
+	/// <summary>
+	/// A level amount typed in the box replaces every year's amount
+	/// </summary>
+	private void ReadAmount(int age) {
+		decimal amount = TextForm.GetDecimal(TextAIRAmount.Text);
+		if (age >= 0 && age < DBA.Length && amount != DBA[age]) {
+			for (int y = 0; y < DBA.Length; ++y) DBA[y] = amount;
+		}
+	}
+
+	private void PushAIRAmountView_Click(object sender, System.EventArgs e) {
+		int age = Math.Max(0, Math.Min(IssueAge(), DBA.Length - 1));
+		int expire = Profile.GetInt32("AIR().AgeRider().Expire");
+		ReadAmount(age);
+		FormViewOutlay coverage = new FormViewOutlay(GrowRate, 1);
+		coverage.OutlayView.Reset(age, Math.Max(age, expire - 1));
+		coverage.OutlayView.Add(new string[] {"Death", "Benefit", "Amount"}, 1, 0, new System.Collections.SortedList());
+		for (int y = age; y < expire; ++y) coverage.OutlayView[0, y] = DBA[y];
+		if (coverage.ShowDialog(this) == DialogResult.OK) {
+			for (int y = age; y < expire; ++y) DBA[y] = coverage.OutlayView[0, y];
+			TextAIRAmount.Text = TextForm.SetDollar(DBA[age], 0);
+		}
+	}
+
+	private void PushOK_Click(object sender, System.EventArgs e) {
+		try {
+			TheAIR = PullData();
+		}
+		catch (Validation ex) {
+			TabAIR.SelectedTab = ex.TheTab;
+			ex.TheControl.Focus();
+			MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+			DialogResult = DialogResult.None;
+		}
+	}
+
+	/// <summary>
+	/// The insured as ULCalc and ULPrint read it, checked against the product's limits
+	/// </summary>
+	private Packet PullData() {
+		Packet air = new Packet();
+		string first = TextAIRNameFirst.Text.Trim(), middle = TextAIRNameMiddle.Text.Trim(), last = TextAIRNameLast.Text.Trim();
+		if (first.Length == 0 || last.Length == 0) throw new Validation("Enter the insured's first and last name", first.Length == 0 ? TextAIRNameFirst : TextAIRNameLast);
+		air["AIRNameFirst"] = first;
+		air["AIRNameMiddle"] = middle;
+		air["AIRNameLast"] = last;
+		air["AIRName"] = (middle.Length == 0) ? first + " " + last : first + " " + middle + " " + last;
+		int age = IssueAge();
+		int a_low = Profile.GetInt32("AIR().AgeRider().IssueMin");
+		int a_high = Profile.GetInt32("AIR().AgeRider().IssueMax");
+		if (age < a_low || age > a_high) {
+			throw new Validation("Enter the insured's age from " + TextForm.SetInteger(a_low) + " to " + TextForm.SetInteger(a_high), CheckAIRDOB.Checked ? (Control)DateAIRDOB : TextAIRAge);
+		}
+		if (CheckAIRDOB.Checked) air["AIRDOB"] = DateAIRDOB.Value.Date;
+		air["AIRAge"] = age;
+		air["AIRSex"] = RadioAIRSexFemale.Checked ? SexType.Female : SexType.Male;
+		air["Class"] = ((ProfileItem)DropAIRClass.SelectedItem).ItemData;
+		air["Table"] = ((ProfileItem)DropAIRTable.SelectedItem).ItemData;
+		int expire = Profile.GetInt32("AIR().AgeRider().Expire");
+		if (CheckAIRFlat.Checked) {
+			air["Flat"] = true;
+			decimal f_low = new decimal(0.01), f_high = new decimal(99.99);
+			decimal amount = TextForm.GetDecimal(TextAIRFlatAmount.Text);
+			if (amount < f_low || amount > f_high) {
+				throw new Validation("Enter the flat extra amount from " + TextForm.SetDollar(f_low, 2) + " to " + TextForm.SetDollar(f_high, 2), TextAIRFlatAmount);
+			}
+			air["FlatAmount"] = amount;
+			int years = TextForm.GetInt32(TextAIRFlatYears.Text);
+			if (years < 1 || years > expire - age) {
+				throw new Validation("Enter the flat extra years from 1 to " + TextForm.SetInteger(expire - age), TextAIRFlatYears);
+			}
+			air["FlatYears"] = years;
+		}
+		ReadAmount(age);
+		decimal d_high = new decimal(10000000);
+		for (int y = age; y < expire; ++y) {
+			if (DBA[y] <= 0 || DBA[y] > d_high) {
+				throw new Validation("The death benefit amount at age " + y.ToString() + " must be from " + TextForm.SetDollar(1, 0) + " to " + TextForm.SetDollar(d_high, 0), TextAIRAmount);
+			}
+			air["DBA", y] = DBA[y];
+		}
+		if (CheckAIRADB.Enabled && CheckAIRADB.Checked) {
+			air["ADB"] = true;
+			decimal d_low = Profile.GetDecimal("AIR().ADB().MinAmount");
+			decimal a_max = Math.Min(Profile.GetDecimal("AIR().ADB().MaxAmount"), DBA[age]);
+			decimal amount = TextForm.GetDecimal(TextAIRADBAmount.Text);
+			if (amount < d_low || amount > a_max) {
+				throw new Validation("Enter the accidental death amount from " + TextForm.SetDollar(d_low, 0) + " to " + TextForm.SetDollar(a_max, 0), TextAIRADBAmount);
+			}
+			air["ADBAmount"] = amount;
+			air["ADBExtra"] = ((ProfileItem)DropAIRADBExtra.SelectedItem).ItemData;
+		}
+		return air;
+	}
+	#endregion
 }
 }

@@ -205,6 +205,12 @@ namespace FormUL {
 					TextTRYears.Text = TextForm.SetInteger(DataIn.GetInt32("TRYears"));
 				}
 			}
+			// additional insureds
+			AIR.Clear();
+			for (y = 0; DataIn.TestArray("AIR") && y < DataIn.SizeArray("AIR"); ++y) {
+				if (DataIn["AIR", y] is Packet) AIR.Add(DataIn["AIR", y]);
+			}
+			if (ListAIR.Enabled) ResolveAIR();
 			if (CheckCR.Enabled) {
 				CheckCR.Checked = DataIn.GetBoolean("CR");
 				ResolvePanel(CheckCR.Checked, PanelCR);
@@ -312,6 +318,10 @@ namespace FormUL {
 		}
 
 		private void ReadTabRider() {
+			// additional insureds
+			if (ListAIR.Enabled) {
+				for (int i = 0; i < AIR.Count; i++) DataIn["AIR", i] = AIR[i];
+			}
 			// riders
 			if (CheckWP.Enabled) {
 				DataIn["WP"] = CheckWP.Checked;

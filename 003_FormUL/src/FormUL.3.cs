@@ -419,7 +419,11 @@ namespace FormUL
     {
       ListAIR.Items.Clear();
       int cnt = AIR.Count;
-      PushAIRAdd.Enabled = true;
+      foreach (Packet air in AIR)
+      {
+        ListAIR.Items.Add(air.GetString("AIRName"));
+      }
+      PushAIRAdd.Enabled = cnt < Profile.GetInt32("AIR().Maximum");
       if (cnt == 0)
       {
         PushAIREdit.Enabled = false;

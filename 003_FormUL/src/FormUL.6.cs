@@ -244,18 +244,55 @@ namespace FormUL
 		
 		private void PushAIRAdd_Click(object sender, System.EventArgs e)
 			{
-			FormAIR air = new FormAIR(GetFontFactor(GetFontSize()));
-			air.ShowDialog(Form.ActiveForm);
+			Packet added = EditAIR(null);
+			if (added != null)
+				{
+				AIR.Add(added);
+				ResolveAIR();
+				NoAuto();
+				}
 			}
 		
 		private void PushAIREdit_Click(object sender, System.EventArgs e)
 			{
-			
+			int ii = ListAIR.SelectedIndex;
+			Packet edited = (ii < 0) ? null : EditAIR((Packet)AIR[ii]);
+			if (edited != null)
+				{
+				AIR[ii] = edited;
+				ResolveAIR();
+				NoAuto();
+				}
 			}
 		
 		private void PushAIRDelete_Click(object sender, System.EventArgs e)
 			{
-			
+			if (ListAIR.SelectedIndex >= 0)
+				{
+				AIR.RemoveAt(ListAIR.SelectedIndex);
+				ResolveAIR();
+				NoAuto();
+				}
+			}
+
+		/// <summary>
+		/// Shows FormAIR with the product's choices for an insured (null for a new one); returns the
+		/// insured on OK, else null.
+		/// </summary>
+		private Packet EditAIR(Packet old)
+			{
+			FormAIR air = new FormAIR(GetFontFactor(GetFontSize()),Profile);
+			DropFillClass(air.DropAIRClass,"AIR().Class()");
+			DropFillTable(air.DropAIRTable,"AIR().TableRating()");
+			DropFillExtra(air.DropAIRADBExtra);
+			if (old != null)
+				{
+				air.TheAIR = old;
+				DropFind(air.DropAIRClass,old.GetInt32("Class"));
+				DropFind(air.DropAIRTable,old.GetString("Table"));
+				DropFind(air.DropAIRADBExtra,old.GetInt32("ADBExtra"));
+				}
+			return (air.ShowDialog(Form.ActiveForm) == System.Windows.Forms.DialogResult.OK) ? air.TheAIR : null;
 			}
 		
 		private void TextAgentNameFirst_TextChanged(object sender, System.EventArgs e)

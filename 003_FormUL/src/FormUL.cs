@@ -628,6 +628,7 @@ private System.Windows.Forms.MenuItem MainHelpLine0;
 			DataGuide.Reset();
 			DataOptPrint.Reset();
 			DataOptGraph.Reset();
+			AIR.Clear();
 		}
 
 
