@@ -251,5 +251,49 @@ namespace Tests
       Assert.True(Out.GetDecimal("IAV", 50) < Alone.GetDecimal("IAV", 50));
       Assert.True(Pages >= 4);
     }
+
+    [Fact]
+    public void FindSolvesPremiumsAndWithdrawalsThatReachTheTarget()
+    {
+      Packet[] Data = { new Packet(), new Packet(), new Packet(), new Packet(), new Packet(), new Packet() };
+      // Find type, first and last age marked, end-of-year target age, target surrender value
+      Queue Finds = new Queue(new object[][] { new object[] { 1, 45, 64, 65, 40000m }, new object[] { 2, 65, 74, 86, 5000m } });
+      ArrayList Seen = new ArrayList();
+      decimal[] MP = null, MW = null;
+      Packet Premiums = null, Withdrawals = null;
+      Run(ProdFormMode.Create, Data, new Canvas(), new ArrayList(), delegate(Form F)
+      {
+        EnterCase(F);
+        Call(F, "PushOutlayFind_Click");
+        Page(F, "PageSummary");
+        Premiums = new Packet();
+        Premiums.Import((Packet)Get(F, "DataOut"));
+        MP = (decimal[])((decimal[])Get(F, "MP")).Clone();
+        Page(F, "PageOutlay");
+        Call(F, "PushOutlayFind_Click");
+        Page(F, "PageSummary");
+        Withdrawals = (Packet)Get(F, "DataOut");
+        MW = (decimal[])Get(F, "MW");
+      }, new ArrayList(), delegate(Form Find)
+      {
+        if (Find.GetType().Name != "FormFindOutlay") return false;
+        if (Seen.Contains(Find)) return true;
+        Seen.Add(Find);
+        object[] Next = (object[])Finds.Dequeue();
+        Type T = Find.GetType();
+        T.GetProperty("FindType").SetValue(Find, Next[0]);
+        T.GetProperty("FindBasis").SetValue(Find, 1);
+        T.GetProperty("TargetAge").SetValue(Find, Next[3]);
+        T.GetProperty("TargetAmount").SetValue(Find, Next[4]);
+        CtrlEditOutlay Grid = (CtrlEditOutlay)T.GetField("OutlayFind").GetValue(Find);
+        for (int Age = (int)Next[1]; Age <= (int)Next[2]; Age++) Grid[0, Age] = -1m;
+        Find.BeginInvoke(new MethodInvoker(((Button)Get(Find, "PushOK")).PerformClick));
+        return true;
+      });
+      Assert.True(MP[45] > 0 && MP[45] == MP[64] && MP[65] == 1500m, MP[45] + " " + MP[64] + " " + MP[65]);
+      Assert.InRange(Premiums.GetDecimal("ISV", 64), 39990m, 40010m);
+      Assert.True(MW[65] > 0 && MW[65] == MW[74] && MW[64] == 0, MW[65].ToString());
+      Assert.InRange(Withdrawals.GetDecimal("ISV", 85), 4990m, 5010m);
+    }
   }
 }

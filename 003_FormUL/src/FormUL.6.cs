@@ -239,6 +239,35 @@ namespace FormUL
 				Init.TokenSet("FindBasis",inbs);
 				Init.TokenSet("TargAge",inag);
 				Init.TokenSet("TargAmount",amnt);
+				// The calculation's Find action solves the lump sum or the years marked -1. The
+				// dialog lists end-of-year ages; the calculation takes the age the year starts at.
+				try
+					{
+					PullDataPerson();
+					PullDataIn();
+					DataIn["FindType"] = intr;
+					DataIn["FindBasis"] = inbs;
+					DataIn["TargAge"] = inag - 1;
+					DataIn["TargAmount"] = amnt;
+					if (p_mode == ProxyMode.Service)
+						ProdCalcLoad.Service(this,p_setup,"SSL","SSL",ProdIndex,DataPerson,DataIn,DataFind,"Find");
+					else
+						ProdCalcLoad.Invoke(RPath,Profile.GetString("ObjCalc"),Profile,DataPerson,DataIn,DataFind,"Find");
+					if (intr == 0)
+						TextLump.Text = TextForm.SetDollar(DataFind.GetDecimal("Premium"),2);
+					for (int ii = AgeStart; ii < AgeStop; ii++)
+						{
+						if (intr == 1 && MP[ii] < 0) MP[ii] = DataFind.GetDecimal("MP",ii);
+						if (intr == 2 && MW[ii] < 0) MW[ii] = DataFind.GetDecimal("MW",ii);
+						}
+					}
+				catch (Exception ex)
+					{
+					MessageBox.Show(ex.Message,"Error",MessageBoxButtons.OK,MessageBoxIcon.Warning);
+					}
+				ShowArrayMP();
+				ShowArrayMW();
+				NoAuto();
 				}
 			}
 		
