@@ -4401,7 +4401,9 @@ public partial class Canvas
 
 		private void EventPrintPage(object sender,PrintPageEventArgs e)
 		{
-			e.Graphics.PageUnit = GraphicsUnit.Pixel;
+			// Mono's printer graphics draws text in points but shapes and images in printer dots
+			// when the unit is Pixel; in points both agree with the 72 dpi that Reset measures at.
+			e.Graphics.PageUnit = (Type.GetType("Mono.Runtime") == null) ? GraphicsUnit.Pixel : GraphicsUnit.Point;
 			e.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
 			e.Graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBilinear;
 			e.Graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
