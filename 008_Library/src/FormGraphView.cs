@@ -44,6 +44,9 @@ namespace Library
             //
             InitializeComponent();
 
+            // The preview and its handles are laid out in pixels, so the form keeps its size
+            // whatever the font.
+            AutoScale = false;
             // Preview above the buttons, with both angle handles turning about its centre.
             bpos = new Point(31,10);
             bsize = new Size(320,240);
