@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using Library;
@@ -16,47 +15,9 @@ namespace Library
 		*/
 		static public void Invoke ( string a_dir , string a_name , ProdProfile Profile , Packet DataPerson , Packet DataIn , Packet DataOut , Packet DataOption , Canvas TheCanvas )
 		{
-			string Error = string.Empty , dll_path = a_dir + a_name + ".DLL" , classname = a_name + "." + a_name ;
-			Type PrintClass ;
-			FieldInfo finfVersion , finfComment , finfRPath ;
-			MethodInfo minfDoPrint ;
-			
-            try { 
-				PrintClass = Assembly.LoadFrom ( dll_path ).GetType ( classname ) ;
-				if ( PrintClass == null ) { 
-				    Error = "Cannot find class \"" + a_name + "\" in file \"" + dll_path + "\"" ;
-				} else {
-				    if ( PrintClass.BaseType.FullName == "Library.ProdPrint" ) {
-                        finfVersion = PrintClass.GetField ( "VNum" ) ;
-                        finfComment = PrintClass.GetField ( "Comment" ) ;
-                        finfRPath = PrintClass.GetField ( "RPath" ) ;
-                        minfDoPrint = PrintClass.GetMethod ( "DoPrint" ) ;
-                        try {
-                            object o = Activator.CreateInstance ( PrintClass ) ;
-                            finfRPath.SetValue ( o , a_dir ) ;
-                            try {
-                                minfDoPrint.Invoke ( o, new object [] { Profile , DataPerson , DataIn , DataOut , DataOption , TheCanvas } ) ;
-                            } catch ( Exception exc3 ) {
-                                Error = "Error in class \"" + a_name + "\" (" + 
-                                    finfComment.GetValue ( o ).ToString() + " Version " + 
-                                    finfVersion.GetValue ( o ).ToString() + ") {" + 
-                                    exc3.GetBaseException().Message + "}" ;
-                            }
-                        } catch ( Exception exc ) {
-                            Error = "Cannot make class \"" + a_name + "\" {" + exc.GetBaseException().Message + "}" ;
-                        }
-				    } else {
-				        Error = "Class \"" + a_name + "\" was not derived from Library.ProdPrint" ;
-				    }
-				}
-			} catch ( Exception exc ) {
-				Error = "Cannot load file \"" + dll_path + "\" {" + exc.Message + "}" ;
-			}
-			if ( Error.Length > 0 ) {
-                throw new Exception ( "ProdPrintLoad.Invoke - " + Error ) ;
-			}
+			ProdLoad.Invoke ( "ProdPrintLoad.Invoke" , a_dir , a_name , "Library.ProdPrint" , "DoPrint" , new object [] { Profile , DataPerson , DataIn , DataOut , DataOption , TheCanvas } ) ;
 		}
-
+		
 		/*
 		++
 			Function: Service
