@@ -81,13 +81,15 @@ namespace Service
         return File(Temp);
       }
 
-      ProdProfile Profile = new ProdProfile();
-      Profile.MarkupIn(new ResLoad().LoadString(Dir + "DRASALOR.NETRes|_DRASALOR.xml"), "Profile");
+      byte[] Text = new ResLoad().LoadByte(Dir + "DRASALOR.NETRes|_DRASALOR.xml");
 
       if (Command == "Product/Profile")
       {
-        return "<Data><File>" + Convert.ToBase64String(new ResLoad().LoadByte(Dir + "DRASALOR.NETRes|_DRASALOR.xml")) + "</File></Data>";
+        return "<Data><File>" + Convert.ToBase64String(Text) + "</File></Data>";
       }
+
+      ProdProfile Profile = new ProdProfile();
+      Profile.MarkupIn(new UTF8Encoding().GetString(Text), "Profile");
 
       foreach (string R in Profile.ListRecord(string.Empty))
       {
