@@ -142,6 +142,51 @@ namespace Tests
       Assert.True(PageCount >= 4, PageCount.ToString());
     }
     [Fact]
+    public void EnterInAFieldLeavesTheDialogOpen()
+    {
+      Packet[] Data = { new Packet(), new Packet(), new Packet(), new Packet(), new Packet(), new Packet() };
+      ArrayList Messages = new ArrayList();
+      bool Open = false;
+      Run(ProdFormMode.Create, Data, new Canvas(), new ArrayList(), delegate(Form F)
+      {
+        Page(F, "PageClient");
+        Control Box = (Control)Get(F, "TextClientNameFirst");
+        Box.Focus();
+        // Enter pressed in the box, as the message loop hands it on before the box sees it
+        Message Key = Message.Create(Box.Handle, 0x100, (IntPtr)Keys.Enter, IntPtr.Zero);
+        Box.PreProcessMessage(ref Key);
+        Application.DoEvents();
+        Open = F.Visible && (F.DialogResult == DialogResult.None) && (Messages.Count == 0);
+      }, Messages);
+      Assert.True(Open);
+    }
+
+    [Fact]
+    public void AMessageForARemovedPageLeavesTheDialogUsable()
+    {
+      Packet[] Data = { new Packet(), new Packet(), new Packet(), new Packet(), new Packet(), new Packet() };
+      ArrayList Messages = new ArrayList();
+      Packet Out = null;
+      Run(ProdFormMode.Create, Data, new Canvas(), new ArrayList(), delegate(Form F)
+      {
+        EnterCase(F);
+        Page(F, "PageCoverage");
+        Type(F, "TextAmount", "0", "TextAmount_Leave");
+        Page(F, "PageClient");
+        // Montana: the product is not sold there, so every page after Client is removed.
+        ((ComboBox)Get(F, "DropClientState")).SelectedIndex = 1;
+        int Before = Messages.Count;
+        Call(F, "MainFileSave_Click");
+        Assert.Equal(Before + 1, Messages.Count);
+        ((ComboBox)Get(F, "DropClientState")).SelectedIndex = 0;
+        Type(F, "TextAmount", "100000", "TextAmount_Leave");
+        Page(F, "PageSummary");
+        Out = (Packet)Get(F, "DataOut");
+      }, Messages);
+      Assert.True(Out.GetDecimal("IAV", 55) > 10000m);
+    }
+
+    [Fact]
     public void DialogSavesTheCaseWithItsRiderAndKeepsTheModule()
     {
       string Saved = Install.Dir + "Storage" + System.IO.Path.DirectorySeparatorChar + "Smith,_John.XML";

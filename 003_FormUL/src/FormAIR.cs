@@ -63,6 +63,9 @@ public class FormAIR : Form {
     public FormAIR(float grow_rate, ProdProfile profile)
    {
       InitializeComponent();
+      // Asked for again now the title bar is on: Mono keeps the window size when it appears and
+      // the client area shrinks, where .NET keeps the client size.
+      ClientSize = new System.Drawing.Size(442, 180);
 		// Built after InitializeComponent, so the form it is handed already holds all its
 		// controls.
 		TheSizer = new Library.Sizer(this) ; //Tell it what form it gets
@@ -76,7 +79,7 @@ public class FormAIR : Form {
       CheckAIRFlat.CheckedChanged += new System.EventHandler(this.Check_CheckedChanged);
       CheckAIRADB.CheckedChanged += new System.EventHandler(this.Check_CheckedChanged);
       PushAIRAmountView.Click += new System.EventHandler(this.PushAIRAmountView_Click);
-      PushOK.Click += new System.EventHandler(this.PushOK_Click);
+      Closing += new System.ComponentModel.CancelEventHandler(this.FormAIR_Closing);
 	}
 	#endregion Constructor
 	#region Dispose
@@ -439,7 +442,7 @@ public class FormAIR : Form {
       // 
       this.PushAIRAmountView.Location = new System.Drawing.Point(164, 8);
       this.PushAIRAmountView.Name = "PushAIRAmountView";
-      this.PushAIRAmountView.Size = new System.Drawing.Size(60, 20);
+      this.PushAIRAmountView.Size = new System.Drawing.Size(60, 22);
       this.PushAIRAmountView.TabIndex = 2;
       this.PushAIRAmountView.Text = "View";
       // 
@@ -622,7 +625,9 @@ public class FormAIR : Form {
 		}
 	}
 
-	private void PushOK_Click(object sender, System.EventArgs e) {
+	private void FormAIR_Closing(object sender, System.ComponentModel.CancelEventArgs e) {
+		// Only OK is checked; a refused entry keeps the dialog open.
+		if (DialogResult != DialogResult.OK) return;
 		try {
 			TheAIR = PullData();
 		}
@@ -630,7 +635,7 @@ public class FormAIR : Form {
 			TabAIR.SelectedTab = ex.TheTab;
 			ex.TheControl.Focus();
 			MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-			DialogResult = DialogResult.None;
+			e.Cancel = true;
 		}
 	}
 

@@ -52,6 +52,9 @@ public class FormFindOutlay : Form {
 //-----------------------------------------------------------------------
 // Manual
 //
+    // The Sizer scales the layout by the chosen font size, so the form is not scaled again for
+    // the system font (Mono's differs from the designer's and widened it each time).
+    AutoScale = false;
     TheSizer = new Sizer(this);
 
     GrowRate = grow_rate;
@@ -373,8 +376,10 @@ private void FormFindOutlay_Load(object sender,EventArgs e) {
 // Set minimum size of the form on load because sizer must be updated.
 //
 //
-// Sizing...
+// Sizing... A size below the minimum (0,0 before one is saved) is raised to it, as .NET does
+//            and Mono does not, so the layout starts from the designed margins.
 //
+    Size = new Size(Math.Max(Width, MinimumSize.Width), Math.Max(Height, MinimumSize.Height));
     TheSizer.Update(GrowRate);
     Size min = TheSizer.HomeMin;
 //

@@ -671,7 +671,10 @@ namespace FormUL
         }
         catch (Validation ex)
         {
-          TabBase.SelectedTab = ex.TheTab;
+          if (TabBase.TabPages.Contains(ex.TheTab))
+          {
+            TabBase.SelectedTab = ex.TheTab;
+          }
           ex.TheControl.Focus();
           MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }
@@ -717,7 +720,10 @@ namespace FormUL
         }
         catch (Validation ex)
         {
-          TabBase.SelectedTab = ex.TheTab;
+          if (TabBase.TabPages.Contains(ex.TheTab))
+          {
+            TabBase.SelectedTab = ex.TheTab;
+          }
           ex.TheControl.Focus();
           MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }
@@ -776,7 +782,10 @@ namespace FormUL
         }
         catch (Validation ex)
         {
-          TabBase.SelectedTab = ex.TheTab;
+          if (TabBase.TabPages.Contains(ex.TheTab))
+          {
+            TabBase.SelectedTab = ex.TheTab;
+          }
           ex.TheControl.Focus();
           MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }
@@ -983,7 +992,10 @@ namespace FormUL
         }
         catch (Validation ex)
         {
-          TabBase.SelectedTab = ex.TheTab;
+          if (TabBase.TabPages.Contains(ex.TheTab))
+          {
+            TabBase.SelectedTab = ex.TheTab;
+          }
           ex.TheControl.Focus();
           MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }

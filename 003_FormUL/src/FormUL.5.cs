@@ -850,7 +850,7 @@ public partial class FormUL : ProdForm  {
 
 		this.PushAmountView.Location = new System.Drawing.Point(296, 16);
 		this.PushAmountView.Name = "PushAmountView";
-		this.PushAmountView.Size = new System.Drawing.Size(60, 20);
+		this.PushAmountView.Size = new System.Drawing.Size(60, 22);
 		this.PushAmountView.TabIndex = 4;
 		this.PushAmountView.Text = "View";
 		this.PushAmountView.Click += new System.EventHandler(this.PushAmountView_Click);
@@ -1000,21 +1000,21 @@ public partial class FormUL : ProdForm  {
 
 		this.PushAIRDelete.Location = new System.Drawing.Point(164, 260);
 		this.PushAIRDelete.Name = "PushAIRDelete";
-		this.PushAIRDelete.Size = new System.Drawing.Size(60, 20);
+		this.PushAIRDelete.Size = new System.Drawing.Size(60, 22);
 		this.PushAIRDelete.TabIndex = 12;
 		this.PushAIRDelete.Text = "Delete";
 		this.PushAIRDelete.Click += new System.EventHandler(this.PushAIRDelete_Click);
 
 		this.PushAIREdit.Location = new System.Drawing.Point(164, 236);
 		this.PushAIREdit.Name = "PushAIREdit";
-		this.PushAIREdit.Size = new System.Drawing.Size(60, 20);
+		this.PushAIREdit.Size = new System.Drawing.Size(60, 22);
 		this.PushAIREdit.TabIndex = 11;
 		this.PushAIREdit.Text = "Edit";
 		this.PushAIREdit.Click += new System.EventHandler(this.PushAIREdit_Click);
 
 		this.PushAIRAdd.Location = new System.Drawing.Point(164, 212);
 		this.PushAIRAdd.Name = "PushAIRAdd";
-		this.PushAIRAdd.Size = new System.Drawing.Size(60, 20);
+		this.PushAIRAdd.Size = new System.Drawing.Size(60, 22);
 		this.PushAIRAdd.TabIndex = 10;
 		this.PushAIRAdd.Text = "Add";
 		this.PushAIRAdd.Click += new System.EventHandler(this.PushAIRAdd_Click);
@@ -1248,7 +1248,7 @@ public partial class FormUL : ProdForm  {
 
 		this.PushOutlayFind.Location = new System.Drawing.Point(300, 204);
 		this.PushOutlayFind.Name = "PushOutlayFind";
-		this.PushOutlayFind.Size = new System.Drawing.Size(60, 20);
+		this.PushOutlayFind.Size = new System.Drawing.Size(60, 22);
 		this.PushOutlayFind.TabIndex = 30;
 		this.PushOutlayFind.Text = "Find";
 		this.PushOutlayFind.Click += new System.EventHandler(this.PushOutlayFind_Click);
@@ -1283,7 +1283,7 @@ public partial class FormUL : ProdForm  {
 
 		this.PushOutlayView.Location = new System.Drawing.Point(300, 180);
 		this.PushOutlayView.Name = "PushOutlayView";
-		this.PushOutlayView.Size = new System.Drawing.Size(60, 20);
+		this.PushOutlayView.Size = new System.Drawing.Size(60, 22);
 		this.PushOutlayView.TabIndex = 29;
 		this.PushOutlayView.Text = "View";
 		this.PushOutlayView.Click += new System.EventHandler(this.PushOutlayView_Click);
@@ -1474,7 +1474,7 @@ public partial class FormUL : ProdForm  {
 
 		this.PushPDF.Location = new System.Drawing.Point(464, 16);
 		this.PushPDF.Name = "PushPDF";
-		this.PushPDF.Size = new System.Drawing.Size(60, 20);
+		this.PushPDF.Size = new System.Drawing.Size(60, 22);
 		this.PushPDF.TabIndex = 4;
 		this.PushPDF.Text = "PDF";
 		this.PushPDF.Click += new System.EventHandler(this.PushPDF_Click);
@@ -1489,7 +1489,7 @@ public partial class FormUL : ProdForm  {
 
 		this.PushPrint.Location = new System.Drawing.Point(396, 16);
 		this.PushPrint.Name = "PushPrint";
-		this.PushPrint.Size = new System.Drawing.Size(60, 20);
+		this.PushPrint.Size = new System.Drawing.Size(60, 22);
 		this.PushPrint.TabIndex = 3;
 		this.PushPrint.Text = "Print";
 		this.PushPrint.Click += new System.EventHandler(this.PushPrint_Click);

@@ -97,6 +97,8 @@ namespace FormUL
 
 		private void TabBase_SelectedIndexChanged(object sender, System.EventArgs e)
 			{
+			if (TabBase.SelectedTab == null)
+				return;
 			// Pending messages are pumped first so the newly selected page paints before the slow
 			// recalculation below starts.
 			Application.DoEvents();
@@ -1045,7 +1047,12 @@ namespace FormUL
 
 		private void MainHelpContents_Click(object sender, System.EventArgs e)
 			{
-			Process.Start(OnlineHelp);
+			// Mono runs a document as a program, so there the desktop's browser is asked through
+			// xdg-open.
+			if (Type.GetType("Mono.Runtime") != null)
+				Process.Start("xdg-open", "\"" + OnlineHelp + "\"");
+			else
+				Process.Start(OnlineHelp);
 			}
 
 		private void MainHelpAbout_Click(object sender, System.EventArgs e)

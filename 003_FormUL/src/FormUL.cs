@@ -400,6 +400,8 @@ private System.Windows.Forms.MenuItem MainHelpLine0;
 					TabBase.TabPages.Remove(PageDescription);
 					Controls.Remove(PushOK);
 					Controls.Remove(PushCancel);
+					AcceptButton = null;
+					CancelButton = null;
 					Rectangle FormRect1 = ClientRectangle;
 					FormRect1.Inflate(-4,-4);
 					TabBase.Bounds = FormRect1;

@@ -21,6 +21,9 @@ namespace FormUL
 		public FormViewOutlay(float grow_rate,int the_count)
 		{
 			InitializeComponent();
+			// The Sizer scales the layout by the chosen font size, so the form is not scaled again
+			// for the system font (Mono's differs from the designer's and widened it each time).
+			this.AutoScale = false;
 			this.TheSizer = new Sizer(this);
 			this.GrowRate = grow_rate;
 			this.TheCount = the_count;
@@ -101,6 +104,9 @@ namespace FormUL
 		private void FormViewOutlay_Load(object sender, System.EventArgs e)
 		{
 			#region サイズ調整
+			// A size below the minimum (0,0 before one is saved) is raised to it, as .NET does and
+			// Mono does not, so the layout below starts from the designed margins.
+			this.Size=new Size(Math.Max(this.Width,this.MinimumSize.Width),Math.Max(this.Height,this.MinimumSize.Height));
 			this.TheSizer.Update(this.GrowRate);
 			Size size=this.TheSizer.HomeMin;
 			// Minimum width is the client width minus the view's surplus over Wide(TheCount), plus

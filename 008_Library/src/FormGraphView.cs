@@ -47,6 +47,9 @@ namespace Library
             // The preview and its handles are laid out in pixels, so the form keeps its size
             // whatever the font.
             AutoScale = false;
+            // Asked for again now the title bar is on: Mono keeps the window size when it appears and
+            // the client area shrinks, where .NET keeps the client size.
+            ClientSize = new Size(382,288);
             // Preview above the buttons, with both angle handles turning about its centre.
             bpos = new Point(31,10);
             bsize = new Size(320,240);
