@@ -62,6 +62,24 @@ namespace Tests
     }
 
     [Fact]
+    public void FindSolvesALumpSumBesideModalPremiums()
+    {
+      Packet In = Install.In();
+      for (int Age = 45; Age < 100; Age++)
+      {
+        In["DBA", Age] = 250000m;
+        In["MP", Age] = 3000m;
+      }
+      In["FindType"] = 0;
+      In["FindBasis"] = 0;
+      In["TargAge"] = 64;
+      In["TargAmount"] = 50000m;
+      In["Premium"] = Install.Calc(Install.Profile(), Install.Person(), In, "Find").GetDecimal("Premium");
+      Packet Values = Install.Calc(Install.Profile(), Install.Person(), In, "Values");
+      Assert.InRange(Values.GetDecimal("GSV", 64), 49990m, 50010m);
+    }
+
+    [Fact]
     public void CalculationRefusesWhatTheProductDoesNotOffer()
     {
       ProdProfile Profile = Install.Profile();

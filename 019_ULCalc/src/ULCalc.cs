@@ -969,6 +969,9 @@ namespace ULCalc
 				switch( f_type )
 				{
 					case 0:
+						// ComplyGuide caps MP in place, so each pass starts again from the saved
+						// schedule.
+						backup_mp.CopyTo( MP, 0 );
 						Premium = amount;
 						// When c_guide is true, ComplyGuide may cap the trial premium, so the
 						// value left in Premium or MP can be lower than amount.
