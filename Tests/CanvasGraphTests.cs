@@ -64,24 +64,38 @@ namespace Tests
     public void ULGraphDrawsEachGraphOfTheValues()
     {
       ProdProfile Profile = Install.Profile();
-      Packet Person = Install.Person(), In = Install.In();
-      for (int Age = 70; Age < 80; Age++) In["MW", Age] = 500m;
-      Packet Out = Install.Calc(Profile, Person, In, "Values");
-      Assert.Contains("TotalIncome", Out.GetString("GraphList"));
-      foreach (string Name in Out.GetString("GraphList").Split(','))
+      Packet Person = Install.Person();
+      // Two cases that differ only in their premiums: each graph must show which one it is given.
+      Packet[] In = { Install.In(), Install.In() }, Out = new Packet[2];
+      for (int Age = 45; Age < 65; Age++) In[1]["MP", Age] = 3000m;
+      for (int I = 0; I < 2; I++)
       {
-        Packet Option = new Packet();
-        Option["Graph"] = Name;
-        Option["Theme"] = 1;
-        Graph G = new Graph();
-        ProdGraphLoad.Invoke(Install.Dir, Profile.GetString("ObjGraph"), Profile, Person, In, Out, Option, G);
-        Bitmap B = G.Draw(320, 240);
-        Assert.True(DrawnPixels(B, B.GetPixel(0, 0)) > 2000, Name);
+        for (int Age = 70; Age < 80; Age++) In[I]["MW", Age] = 500m;
+        Out[I] = Install.Calc(Profile, Person, In[I], "Values");
+      }
+      Assert.Contains("TotalIncome", Out[0].GetString("GraphList"));
+      foreach (string Name in Out[0].GetString("GraphList").Split(','))
+      {
+        Bitmap[] B = new Bitmap[2];
+        for (int I = 0; I < 2; I++)
+        {
+          Packet Option = new Packet();
+          Option["Graph"] = Name;
+          Option["Theme"] = 1;
+          Graph G = new Graph();
+          ProdGraphLoad.Invoke(Install.Dir, Profile.GetString("ObjGraph"), Profile, Person, In[I], Out[I], Option, G);
+          B[I] = G.Draw(320, 240);
+        }
+        int Differ = 0;
+        for (int Row = 0; Row < 240; Row++)
+          for (int Column = 0; Column < 320; Column++)
+            if (B[0].GetPixel(Column, Row).ToArgb() != B[1].GetPixel(Column, Row).ToArgb()) Differ++;
+        Assert.True(Differ > 5000, Name + " " + Differ);
       }
       Packet Bad = new Packet();
       Bad["Graph"] = "Nothing";
       Bad["Theme"] = 0;
-      Exception X = Assert.Throws<Exception>(() => ProdGraphLoad.Invoke(Install.Dir, "ULGraph", Profile, Person, In, Out, Bad, new Graph()));
+      Exception X = Assert.Throws<Exception>(() => ProdGraphLoad.Invoke(Install.Dir, "ULGraph", Profile, Person, In[0], Out[0], Bad, new Graph()));
       Assert.Contains("Graph \"Nothing\" not available", X.Message);
     }
 

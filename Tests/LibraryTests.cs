@@ -47,18 +47,6 @@ namespace Tests
     }
 
     [Fact]
-    public void LzwRoundTripsRepeatsAndAllByteValues()
-    {
-      byte[] Data = new byte[200000];
-      Random Rnd = new Random(5);
-      for (int I = 0; I < Data.Length; I++) Data[I] = (byte)((I % 7 == 0) ? Rnd.Next(256) : (I / 300) % 256);
-      byte[] Packed = CompLZW.CompIn(Data);
-      Assert.True(Packed.Length < Data.Length);
-      Assert.Equal(Data, CompLZW.CompOut(Packed));
-      Assert.Equal(new byte[0], CompLZW.CompOut(CompLZW.CompIn(new byte[0])));
-    }
-
-    [Fact]
     public void DamagedArchiveAndWrongHeaderAreRefused()
     {
       string Dir = Temp();

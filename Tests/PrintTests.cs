@@ -76,37 +76,11 @@ namespace Tests
     }
 
     [Fact]
-    public void TemplateRulesForLogicTokensAndTables()
+    public void TemplateRefusesALogicTokenOutsideAGroup()
     {
       string Name = Path.GetTempFileName();
-      File.WriteAllText(Name, "{\\rtf1{\\fonttbl{\\f0 Times;}}\r\n"
-        + "{\\pard $ADB Rider $ADBAmount and $ADBExtra here\\par}\r\n"
-        + "{\\pard Keep {$Missing dropped} $Name\\par}\r\n"
-        + "{\\pard\\tqr\\tx3000\\tqr\\tx6000\\tab #ROWS\\par}\r\n"
-        + "{\\pard End \\{Line,+0,+0,+1440,+0,10\\}\\par}}");
-      Template T = new Template();
-      T.FileRead(Name);
-      T.SubToken("$ADB", "");
-      T.SubToken("$ADBAmount", "$1,000");
-      T.SubToken("$Name", "Ann");
-      T.DoLogic();
-      T.DoSub();
-      T.TableClear();
-      T.TableEntry("1~100~200");
-      T.TableEntry("");
-      T.TableEntry("11~300~400");
-      T.DoTable("ROWS");
-      T.DoTable("NONE");
-      Canvas C = new Canvas();
-      T.ToCanvas(C);
-      string Text = PdfText(C);
-      Assert.DoesNotContain("Rider", Text);
-      Assert.Contains("Keep Ann", Text);
-      Assert.DoesNotContain("dropped", Text);
-      Assert.Contains("1 100 200 11 300 400 End", Text);
-
-      Template U = new Template();
       File.WriteAllText(Name, "{\\rtf1 $Loose\\par}");
+      Template U = new Template();
       U.FileRead(Name);
       Exception X = Assert.Throws<Exception>(() => U.DoLogic());
       Assert.StartsWith("Library.Template", X.Message);

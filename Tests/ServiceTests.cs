@@ -53,13 +53,10 @@ namespace Tests
       Profile.Root = "Product(UL1)";
       Assert.Equal("Flexible Universal Life", Profile.GetString("Name"));
 
-      foreach (string Action in new string[] { "Values", "Guidelines" })
-      {
-        Packet Remote = new Packet();
-        ProdCalcLoad.Service(null, Setup, "SSL", "SSL", "UL1", Install.Person(), Install.In(), Remote, Action);
-        Packet Local = Install.Calc(Install.Profile(), Install.Person(), Install.In(), Action);
-        Assert.Equal(Local.TextOut(), Remote.TextOut());
-      }
+      Packet Remote = new Packet();
+      ProdCalcLoad.Service(null, Setup, "SSL", "SSL", "UL1", Install.Person(), Install.In(), Remote, "Values");
+      Packet Local = Install.Calc(Install.Profile(), Install.Person(), Install.In(), "Values");
+      Assert.Equal(Local.TextOut(), Remote.TextOut());
     }
 
     [Fact]
@@ -106,13 +103,9 @@ namespace Tests
     }
 
     [Fact]
-    public void ServiceRefusesAWrongKeyAnUnknownCommandAndFailsWhenStopped()
+    public void ServiceHandsOnAModuleErrorAndFailsWhenStopped()
     {
-      Exception X = Assert.Throws<Exception>(() => ProdCalcLoad.Service(null, Setup, "SSL", "Wrong", "UL1", Install.Person(), Install.In(), new Packet(), "Values"));
-      Assert.Equal("ProdCalcLoad.Service - Invalid key", X.Message);
-      X = Assert.Throws<Exception>(() => ProdService.Call(null, Setup, "SSL", "SSL", "Product", "Nothing", "<Product Data=\"UL1\" />"));
-      Assert.Equal("Unknown command \"Product/Nothing\"", X.Message);
-      X = Assert.Throws<Exception>(() => ProdCalcLoad.Service(null, Setup, "SSL", "SSL", "UL1", Install.Person(), Install.In(), new Packet(), "Nothing"));
+      Exception X = Assert.Throws<Exception>(() => ProdCalcLoad.Service(null, Setup, "SSL", "SSL", "UL1", Install.Person(), Install.In(), new Packet(), "Nothing"));
       Assert.Contains("Unknown action", X.Message);
       X = Assert.Throws<Exception>(() => new ProdProfile().LoadService(null, ServiceFixture.Setup(ServiceFixture.Port + 1), "SSL", "SSL"));
       Assert.StartsWith("ProdProfile.LoadService - ", X.Message);

@@ -11,7 +11,7 @@ namespace FormUL
 	public class FormAbout:Form
 	{
 		public FormAbout()
-			{
+		{
 			Label LabelAbout = new Label();
 			LabelAbout.Location = new Point(16, 16);
 			LabelAbout.Size = new Size(288, 40);
@@ -30,6 +30,6 @@ namespace FormUL
 			MinimizeBox = false;
 			ShowInTaskbar = false;
 			StartPosition = FormStartPosition.CenterParent;
-			}
 		}
 	}
+}

@@ -2478,7 +2478,7 @@ public partial class Canvas
 		// before subtracting from the visible bounds. Mono's printer graphics has empty bounds,
 		// and its page starts at the paper's corner.
 		if(!g.VisibleClipBounds.IsEmpty)
-		g.TranslateTransform((g.VisibleClipBounds.Width - device.paper.area.Width * device.paper.print.Width / 1440) / 2f,(g.VisibleClipBounds.Height - device.paper.area.Height * device.paper.print.Height / 1440) / 2f);
+			g.TranslateTransform((g.VisibleClipBounds.Width - device.paper.area.Width * device.paper.print.Width / 1440) / 2f,(g.VisibleClipBounds.Height - device.paper.area.Height * device.paper.print.Height / 1440) / 2f);
 
 		// Images
 		num = images.Count;
