@@ -5,9 +5,9 @@ using Library;
 namespace Library
 {
 	/// <summary>
-	/// Loads a module as ProdGraphLoad.Invoke does: class a_name.a_name from a_dir+a_name+".DLL",
-	/// derived directly from base_class; RPath is set to a_dir before the method runs. Every
-	/// failure throws as loader + " - " + the reason.
+	/// Loads a module for ProdGraphLoad, ProdCalcLoad and ProdPrintLoad: class a_name.a_name from
+	/// a_dir+a_name+".DLL", derived directly from base_class; RPath is set to a_dir before the
+	/// method runs. Every failure throws as loader + " - " + the reason.
 	/// </summary>
 	internal class ProdLoad
 	{

@@ -8,7 +8,7 @@ using System.Xml;
 namespace Library
 {
 	/// <summary>
-	/// One request to the product service, as ProdGraphLoad.Service sends it: the request document
+	/// One request to the product service, as each Service call sends it: the request document
 	/// with its gate, service, command and parameters, keyed with MD5 over the document and the key.
 	/// An Error answer throws its message.
 	/// </summary>
