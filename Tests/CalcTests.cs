@@ -99,6 +99,13 @@ namespace Tests
       X = Assert.Throws<Exception>(() => Install.Calc(Profile, Install.Person(), In, "Values"));
       Assert.Contains("\"ADBAmount\" must be from", X.Message);
 
+      In = Install.In();
+      In["FindType"] = 0;
+      In["TargAge"] = 100;
+      In["TargAmount"] = 30000m;
+      X = Assert.Throws<Exception>(() => Install.Calc(Profile, Install.Person(), In, "Find"));
+      Assert.Contains("\"TargAge\" must be from 45 to 99", X.Message);
+
       X = Assert.Throws<Exception>(() => Install.Calc(Profile, Install.Person(), Install.In(), "Nothing"));
       Assert.StartsWith("ProdCalcLoad.Invoke - Error in class \"ULCalc\"", X.Message);
     }

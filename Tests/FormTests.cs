@@ -303,7 +303,8 @@ namespace Tests
       Packet[] Data = { new Packet(), new Packet(), new Packet(), new Packet(), new Packet(), new Packet() };
       // Find type, first and last age marked, end-of-year target age, target surrender value
       Queue Finds = new Queue(new object[][] { new object[] { 1, 45, 64, 65, 40000m }, new object[] { 2, 65, 74, 86, 5000m } });
-      ArrayList Seen = new ArrayList();
+      ArrayList Seen = new ArrayList(), Messages = new ArrayList();
+      Form Blank = null;
       decimal[] MP = null, MW = null;
       Packet Premiums = null, Withdrawals = null;
       Run(ProdFormMode.Create, Data, new Canvas(), new ArrayList(), delegate(Form F)
@@ -319,16 +320,24 @@ namespace Tests
         Page(F, "PageSummary");
         Withdrawals = (Packet)Get(F, "DataOut");
         MW = (decimal[])Get(F, "MW");
-      }, new ArrayList(), delegate(Form Find)
+      }, Messages, delegate(Form Find)
       {
         if (Find.GetType().Name != "FormFindOutlay") return false;
+        Type T = Find.GetType();
+        // OK with no target age leaves the first dialog open with a message; the age is picked then.
+        if ((Find == Blank) && (Messages.Count == 1))
+        {
+          Blank = null;
+          T.GetProperty("TargetAge").SetValue(Find, 65);
+          Find.BeginInvoke(new MethodInvoker(((Button)Get(Find, "PushOK")).PerformClick));
+        }
         if (Seen.Contains(Find)) return true;
         Seen.Add(Find);
         object[] Next = (object[])Finds.Dequeue();
-        Type T = Find.GetType();
         T.GetProperty("FindType").SetValue(Find, Next[0]);
         T.GetProperty("FindBasis").SetValue(Find, 1);
-        T.GetProperty("TargetAge").SetValue(Find, Next[3]);
+        T.GetProperty("TargetAge").SetValue(Find, (Seen.Count == 1) ? -1 : Next[3]);
+        if (Seen.Count == 1) Blank = Find;
         T.GetProperty("TargetAmount").SetValue(Find, Next[4]);
         CtrlEditOutlay Grid = (CtrlEditOutlay)T.GetField("OutlayFind").GetValue(Find);
         for (int Age = (int)Next[1]; Age <= (int)Next[2]; Age++) Grid[0, Age] = -1m;
@@ -339,6 +348,7 @@ namespace Tests
       Assert.InRange(Premiums.GetDecimal("ISV", 64), 39990m, 40010m);
       Assert.True(MW[65] > 0 && MW[65] == MW[74] && MW[64] == 0, MW[65].ToString());
       Assert.InRange(Withdrawals.GetDecimal("ISV", 85), 4990m, 5010m);
+      Assert.Equal("Error", Messages[0]);
     }
   }
 }

@@ -522,6 +522,17 @@ private void FormFindOutlay_Closing(object sender,System.ComponentModel.CancelEv
          return;
          }
 //-------------------------------------------------------------------
+// Check target age
+//
+      if(DropTargAge.SelectedIndex == -1) {
+         MessageBox.Show("Select the target age","Error",
+                         MessageBoxButtons.OK,
+                         MessageBoxIcon.Warning);
+        DropTargAge.Focus();
+        e.Cancel = true;
+        return;
+        }
+//-------------------------------------------------------------------
 // Check target amount
 //
       if(TargetAmount == 0) {

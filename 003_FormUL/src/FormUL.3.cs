@@ -571,10 +571,14 @@ namespace FormUL
       }
       // Select item
       DropFind(drop, sel);
-      // Disable if the only option automatically selected
+      // Disable if the only option automatically selected, enable again when there are more
       if (drop.Items.Count == 1)
       {
         drop.Enabled = false;
+      }
+      else
+      {
+        drop.Enabled = true;
       }
     }
 

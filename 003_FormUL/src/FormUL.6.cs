@@ -269,6 +269,7 @@ namespace FormUL
 					}
 				ShowArrayMP();
 				ShowArrayMW();
+				ShowArrayML();
 				NoAuto();
 				}
 			}

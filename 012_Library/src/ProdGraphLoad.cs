@@ -37,11 +37,15 @@ namespace Library
 				byte[] buffer = ProdService.File ( markup ) ;
 				string path = Path.GetTempFileName() ;
 				FileStream stream = new FileStream ( path , FileMode.Create , FileAccess.Write ) ;
-				stream.Write ( buffer , 0 , buffer.Length ) ;
-				stream.Close() ;
-				TheGraph.Reset () ;
-				TheGraph.FileIn ( path ) ;
-				File.Delete ( path ) ;
+				try {
+					stream.Write ( buffer , 0 , buffer.Length ) ;
+					stream.Close() ;
+					TheGraph.Reset () ;
+					TheGraph.FileIn ( path ) ;
+				} finally {
+					stream.Close() ;
+					File.Delete ( path ) ;
+				}
 			} catch ( Exception exc ) {
                 throw new Exception ( "ProdGraphLoad.Service - " + exc.Message ) ;
 			}

@@ -749,8 +749,8 @@ namespace ULCalc
 					// A negative TargAge is counted in policy years. Example: AgeStart 45 and
 					// TargAge -10 give age 54, the end of the tenth policy year.
 					if( t_age < 0 ) t_age = AgeStart + t_age * -1 - 1;
-					if( t_age < AgeStart || t_age > AgeStop )
-						throw new Exception( "\"TargAge\" must be from " + AgeStart + " to " + AgeStop );
+					if( t_age < AgeStart || t_age >= AgeStop )
+						throw new Exception( "\"TargAge\" must be from " + AgeStart + " to " + ( AgeStop - 1 ) );
 					
 					decimal t_amount = DataIn.GetDecimal( "TargAmount" );
 					if( t_amount < 0.0M )
@@ -888,7 +888,7 @@ namespace ULCalc
 				if( i_year == 1 && Exchange > max_gsp ) Exchange = max_gsp;
 				decimal diff = Math.Max( max_gsp, target_prem ) - Exchange;
 
-				if( i_year < 7 ) running_prem += PAY[year];
+				if( i_year <= 7 ) running_prem += PAY[year];
 
 				decimal modal = MP[year] * Frequency[ModePrem];
 
@@ -925,7 +925,7 @@ namespace ULCalc
 						if( sum > diff ) modal = 0.0M;
 						else modal = diff - sum;
 
-					if( i_year < 7 && modal + sum > running_prem )
+					if( i_year <= 7 && modal + sum > running_prem )
 						if( c_7_pay )
 							if( sum > running_prem ) modal = 0.0M;
 							else modal = running_prem - sum;
@@ -1298,10 +1298,10 @@ namespace ULCalc
 
 			Numbers n = new Numbers();
 
-			// All three mode fees are looked up by the premium mode, ModePrem.
+			// Each mode fee is looked up by its own mode.
 			n.fee_prem = p.GetDecimal( "FeeMode(Premium)." + IndexMode[ModePrem] );
-			n.fee_with = p.GetDecimal( "FeeMode(Withdrawal)." + IndexMode[ModePrem] );
-			n.fee_loan = p.GetDecimal( "FeeMode(Loan)." + IndexMode[ModePrem] );
+			n.fee_with = p.GetDecimal( "FeeMode(Withdrawal)." + IndexMode[ModeWith] );
+			n.fee_loan = p.GetDecimal( "FeeMode(Loan)." + IndexMode[ModeLoan] );
 
 			// Surrender Cost
 

@@ -638,6 +638,7 @@ namespace ULPrint
             // an empty graph list does not count.
             if (!PageFlag)
             {
+               foreach (string Temp in AT) File.Delete(Temp);
                throw new Exception("Empty output (\"PageCover\", \"PageLedger\", \"PageGraph\" all off)");
             }
 

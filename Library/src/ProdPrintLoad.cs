@@ -32,9 +32,12 @@ namespace Library
 			        DataOut.MarkupOut(false) + "\t\t</Out>\r\n\t\t<Option>\r\n" + DataOption.MarkupOut(false) + "\t\t</Option>\r\n" ) ;
 				byte[] buffer = ProdService.File ( markup ) ;
 				string path = Path.GetTempFileName() ;
-				File.WriteAllBytes ( path , buffer ) ;
-				TheCanvas.FileIn ( path ) ;
-				File.Delete ( path ) ;
+				try {
+					File.WriteAllBytes ( path , buffer ) ;
+					TheCanvas.FileIn ( path ) ;
+				} finally {
+					File.Delete ( path ) ;
+				}
 			} catch ( Exception exc ) {
                 throw new Exception ( "ProdPrintLoad.Service - " + exc.Message ) ;
 			}
