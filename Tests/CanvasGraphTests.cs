@@ -58,6 +58,44 @@ namespace Tests
 
       File.WriteAllText(Name, "not a canvas file at all");
       Assert.Throws<Exception>(() => new Canvas().FileIn(Name));
+
+      // Deleting a page whose image two later images reuse: the last page still shows its own.
+      Bitmap Red = new Bitmap(8, 8), Blue = new Bitmap(8, 8);
+      Graphics G = Graphics.FromImage(Red);
+      G.Clear(Color.Red);
+      G.Dispose();
+      G = Graphics.FromImage(Blue);
+      G.Clear(Color.Blue);
+      G.Dispose();
+      Canvas E = new Canvas();
+      E.PutImage(1440, 1440, 1440, 1440, Red, false);
+      E.NewPage();
+      E.PutImage(1440, 1440, 1440, 1440, Red, false);
+      E.NewPage();
+      E.PutImage(1440, 1440, 1440, 1440, Blue, false);
+      E.PutImage(1440, 4320, 1440, 1440, Red, false);
+      E.Delete(1);
+      Assert.Equal(Color.Red.ToArgb(), E.Draw(2).GetPixel(144, 336).ToArgb());
+    }
+
+    [Fact]
+    public void LedgerDrawsHeadingsAtTheirRowHeightAndAloneWhenNoBodyFits()
+    {
+      CtrlLedger L = new CtrlLedger();
+      L.BackColor = Color.White;
+      L.ForeColor = Color.Black;
+      L.Size = new Size(200, 100);
+      L.HeadingSize = 1;
+      L[1, 1] = "Age";
+      L[1, 2] = "45";
+      L.YSize(1, 30);
+      Bitmap B = new Bitmap(200, 100);
+      L.DrawToBitmap(B, new Rectangle(0, 0, 200, 100));
+      // The line under the headings follows the new row height.
+      Assert.Equal(Color.Black.ToArgb(), B.GetPixel(100, 30).ToArgb());
+      Assert.Equal(Color.White.ToArgb(), B.GetPixel(100, 16).ToArgb());
+      L.Size = new Size(200, 30);
+      L.DrawToBitmap(B, new Rectangle(0, 0, 200, 30));
     }
 
     [Fact]
@@ -122,6 +160,15 @@ namespace Tests
       Assert.Equal(3000.0, H.GetValue("Values", 3));
       Bitmap A = G.Draw(320, 240), B = H.Draw(320, 240);
       Assert.Equal(DrawnPixels(A, A.GetPixel(0, 0)), DrawnPixels(B, B.GetPixel(0, 0)));
+
+      // Clipping to a range inside the series draws only its bars.
+      H.ClippingOn(2, 3);
+      B = H.Draw(320, 240);
+      int Differ = 0;
+      for (int Row = 0; Row < 240; Row++)
+        for (int Column = 0; Column < 320; Column++)
+          if (A.GetPixel(Column, Row).ToArgb() != B.GetPixel(Column, Row).ToArgb()) Differ++;
+      Assert.True(Differ > 1000, Differ.ToString());
     }
   }
 }

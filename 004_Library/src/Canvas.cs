@@ -184,7 +184,9 @@ public partial class Canvas
 		{
 			TextJustify(true);
 			state.cursor.pdraw.X = value;
-			state.cursor.home = 0;
+			// Setting X drops the X home bit but keeps the Y bit, so a later top margin change
+			// still moves the cursor.
+			state.cursor.home &= 2;
 		}
 	}
 
@@ -992,8 +994,8 @@ public partial class Canvas
 			{
 				int refer = -1;
 				// When an owning image is removed, the first later entry that referred to it takes
-				// over its bitmap, crc and cache. Other referrers then point at that entry, and
-				// references past the removed index drop by one.
+				// over its bitmap, crc and cache. Other referrers then point at that entry by its
+				// index after the removal, and references past the removed index drop by one.
 				for(j=k;j<num;j++)
 				{
 					MyImage test = (MyImage)images[j];
@@ -1005,7 +1007,7 @@ public partial class Canvas
 							test.crc = image.crc;
 							test.cache = image.cache;
 							test.bshow = image.bshow;
-							refer = j;
+							refer = j - 1;
 						}
 					}
 					else if(test.refer > item)
@@ -1212,23 +1214,34 @@ public partial class Canvas
 			progress.Owner = active;
 			progress.Visible = true;
 			progress.Activate();
-			// The owning form is disabled while printing so the user cannot act on it. DoEvents
-			// lets the progress window paint first.
-			active.Enabled = false;
+			// The owning form, if there is one, is disabled while printing so the user cannot act
+			// on it. DoEvents lets the progress window paint first.
+			if(active != null)
+			{
+				active.Enabled = false;
+			}
 			Application.DoEvents();
 		}
 
 		int pfrom = 1;
 		int pto = state.page.total;
 		MyPrint thread = new MyPrint(name,pfrom,pto,device.name,new CallbackPagePrint(PagePrint));
-		thread.Print();
-
-		if(p_win == true)
+		try
 		{
-			active.Enabled = true;
-			active.Activate();
-			progress.Visible = false;
-			progress.Dispose();
+			thread.Print();
+		}
+		finally
+		{
+			if(p_win == true)
+			{
+				if(active != null)
+				{
+					active.Enabled = true;
+					active.Activate();
+				}
+				progress.Visible = false;
+				progress.Dispose();
+			}
 		}
 	}
 
@@ -2605,7 +2618,7 @@ public partial class Canvas
 		g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
 		g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBilinear;
 		g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
-		g.FillRectangle(new SolidBrush(Color.White),0,0,area.Width,area.Height);
+		g.FillRectangle(Brushes.White,0,0,area.Width,area.Height);
 
 		// Images
 		num = images.Count;

@@ -92,6 +92,7 @@ private void FormCanvas_Paint(object sender, PaintEventArgs e)
 	X = (ClientSize.Width - SizeText.Width) / 2;
 	g.DrawString(Text, Font, brush, X, Y);
 	Y += SizeText.Height;
+	brush.Dispose();
 }
 
 	}

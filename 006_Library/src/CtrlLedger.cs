@@ -283,6 +283,9 @@ namespace Library
     if( y < 1 ) throw new Exception( "Library.CtrlLedger - Invalid index" );
     DoGrow( 0 , y );
     gcell[ 0 , y ] = pixel;
+    PixelTotal();
+    ScrollResize();
+    DisplayDraw();
    }
 
    bool suspended;
@@ -815,7 +818,8 @@ namespace Library
      e.Graphics.DrawImage( bi , 0 , 0 );
      bi.Dispose();
     }
-    else if( hpel > sh )
+    // Headings that leave no body row (hpel + 1 would reach sh) are drawn alone.
+    else if( hpel + 1 >= sh )
     {
      bi = new Bitmap( sw , sh );
      g = Graphics.FromImage( bi );

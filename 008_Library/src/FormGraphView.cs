@@ -356,6 +356,7 @@ namespace Library
                 sg.DrawImage(irotate[ind],new Rectangle(cpos.X-csiz2.Width/2,cpos.Y-csiz2.Height/2,csiz2.Width,csiz2.Height));
             }
 
+            tattr.Dispose();
             sg.Dispose();
             e.Graphics.DrawImage(tim,0,0);
             tim.Dispose();

@@ -1405,8 +1405,8 @@ namespace Library
             switch (this.clip.mode)
             {
               case 1 :
-                x_min = System.Math.Min (x_min , this.clip.index_min) ;
-                x_max = System.Math.Max (x_max , this.clip.index_max) ;
+                x_min = System.Math.Max (x_min , this.clip.index_min) ;
+                x_max = System.Math.Min (x_max , this.clip.index_max) ;
                 break ;
             }
 
@@ -1728,6 +1728,7 @@ namespace Library
 
     // Draw into canvas.
     gm_work.DrawImage (b_draw , 0 , 0) ;
+    b_draw.Dispose () ;
 
     // Delete rendering image.
     d3.BitmapDelete () ;
@@ -2271,11 +2272,13 @@ namespace Library
       
       if (text.Length > 0)
       {
-        Graphics g_draw = Graphics.FromImage (new Bitmap (1 , 1)) ;
+        Bitmap b_test = new Bitmap (1 , 1) ;
+        Graphics g_draw = Graphics.FromImage (b_test) ;
         SizeF sf = g_draw.MeasureString (text , font , 0 , StringFormat.GenericTypographic) ;
         size.Width = (int) sf.Width ;
         size.Height = (int) sf.Height ;
         g_draw.Dispose () ;
+        b_test.Dispose () ;
       }
 
       return size ;
