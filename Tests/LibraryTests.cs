@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.Globalization;
+using System.Threading;
 using System.IO;
 using System.Text;
 using Library;
@@ -44,6 +46,13 @@ namespace Tests
       ResLoad L = new ResLoad();
       Assert.Equal(Text, L.LoadString(Dir + "Outer.NETRes|Inner.NETRes|a.txt"));
       Assert.Equal(new byte[] { 1, 2, 3 }, L.LoadByte(Dir + "Outer.NETRes|b.bin"));
+
+      // LZW that leaves the size as it was is still unpacked, and a missing link closes the archive.
+      File.WriteAllText(Dir + "c.txt", "aaaaaabaaccca");
+      R.Insert(Dir + "Inner.NETRes", new string[] { Dir + "c.txt" }, ResCompress.LZW);
+      Assert.Equal("aaaaaabaaccca", L.LoadString(Dir + "Inner.NETRes|c.txt"));
+      Assert.Throws<Exception>(() => L.LoadString(Dir + "Inner.NETRes|d.txt"));
+      new FileStream(Dir + "Inner.NETRes", FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
     }
 
     [Fact]
@@ -128,6 +137,10 @@ namespace Tests
       Assert.Equal(T.TextOut(), T2.TextOut());
       Assert.Equal(45, T2["Age"]);
       Assert.Throws<Exception>(() => new Packet().TextIn("Name \"x\""));
+
+      T["Big"] = 1E+20;
+      T2.MarkupIn("<Data>" + T.MarkupOut(true) + "</Data>", "Data");
+      Assert.Equal(1E+20, T2["Big"]);
     }
 
     [Fact]
@@ -145,6 +158,18 @@ namespace Tests
       Exception X = Assert.Throws<Exception>(() => S.GetRate("COI_M", 21));
       Assert.Contains("out of range", X.Message);
       Assert.Throws<Exception>(() => S.GetRate(" COI_M", 1));
+      CultureInfo Culture = Thread.CurrentThread.CurrentCulture;
+      Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+      try
+      {
+        S = new Rate();
+        S.MarkupIn("<Rate>\r\n" + R.MarkupOut("COI_M") + "</Rate>\r\n", "Rate");
+        Assert.Equal(1.25m, S.GetRate("COI_M", 0));
+      }
+      finally
+      {
+        Thread.CurrentThread.CurrentCulture = Culture;
+      }
       Assert.Throws<Exception>(() => new Rate().MarkupIn("<Rate><A Min=\"0\" Max=\"1\"><B/><C Min=\"0\" Max=\"1\"></C></A></Rate>", "Rate"));
     }
 

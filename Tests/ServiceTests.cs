@@ -103,6 +103,21 @@ namespace Tests
     }
 
     [Fact]
+    public void WaitPopupShownAgainRestartsAndGivesTheFormBack()
+    {
+      File.Copy(Install.Dir + "LibProxy.NETRes", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LibProxy.NETRes"), true);
+      Form F = new Form();
+      F.Show();
+      ProxyPopup P = new ProxyPopup();
+      P.DisplayOn(false, F, 100, 100);
+      P.DisplayOn(false, F, 100, 100);
+      Assert.False(F.Enabled);
+      P.DisplayOff();
+      Assert.True(F.Enabled);
+      F.Close();
+    }
+
+    [Fact]
     public void ServiceHandsOnAModuleErrorAndFailsWhenStopped()
     {
       Exception X = Assert.Throws<Exception>(() => ProdCalcLoad.Service(null, Setup, "SSL", "SSL", "UL1", Install.Person(), Install.In(), new Packet(), "Nothing"));

@@ -194,6 +194,7 @@ namespace Library {
                 if (dialog.ShowDialog(parent) == DialogResult.OK) {
                     f_name = dialog.FileName;
                 }
+                dialog.Dispose();
             }
             catch (Exception ex) {
                 throw new Exception("Library.FileStore.Select {" + ex.Message + "}");
@@ -214,11 +215,16 @@ namespace Library {
                 FileStream fs1 = new FileStream(f_dir + f_prefix + f_name.Replace(' ', '_') + ".XML", FileMode.Open, FileAccess.Read);
 
                 int n1 = (int)fs1.Length;
-                // If the length wraps to a negative int in the cast above, this checked conversion
-                // throws OverflowException and Load reports it.
-                byte[] bytes = new byte[checked((uint)n1)];
-                fs1.Read(bytes, 0, n1);
-                fs1.Close();
+                byte[] bytes;
+                try {
+                    // If the length wraps to a negative int in the cast above, this checked
+                    // conversion throws OverflowException and Load reports it.
+                    bytes = new byte[checked((uint)n1)];
+                    fs1.Read(bytes, 0, n1);
+                }
+                finally {
+                    fs1.Close();
+                }
 
                 UTF8Encoding uTF8 = new UTF8Encoding();
                 String markUp = uTF8.GetString(bytes, 0, n1);
@@ -311,8 +317,12 @@ namespace Library {
                 UTF8Encoding utf8 = new UTF8Encoding();
                 byte[] bytes = utf8.GetBytes(markUp);
                 int n1 = bytes.Length;
-                fs1.Write(bytes, 0, n1);
-                fs1.Close();
+                try {
+                    fs1.Write(bytes, 0, n1);
+                }
+                finally {
+                    fs1.Close();
+                }
             }
             catch (Exception ex) {
                 throw new Exception("Library.FileStore.Save   {" + ex.Message + "}");

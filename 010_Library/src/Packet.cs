@@ -551,17 +551,17 @@ namespace Library {
                 else if (data is Single) {
                     type = "Single";
                     text = data.ToString();
-                    if (text.IndexOf('.') == -1) text += ".0";
+                    if (AutoType.Test(text).StartsWith("Int")) text += ".0";
                 }
                 else if (data is Double) {
                     type = "Double";
                     text = data.ToString();
-                    if (text.IndexOf('.') == -1) text += ".0";
+                    if (AutoType.Test(text).StartsWith("Int")) text += ".0";
                 }
                 else if (data is Decimal) {
                     type = "Decimal";
                     text = data.ToString();
-                    if (text.IndexOf('.') == -1) text += ".0";
+                    if (AutoType.Test(text).StartsWith("Int")) text += ".0";
                 }
                 else if (data is Boolean) {
                     type = "Boolean";
@@ -640,7 +640,7 @@ namespace Library {
         /// <param name="p"></param>
         public void Import(Packet p) {
             String t = "Packet";
-            MarkupIn("<" + t + ">" + p.MarkupOut(false) + "</" + t + ">", t);
+            MarkupIn("<" + t + ">" + p.MarkupOut(true) + "</" + t + ">", t);
         }
 
         /// <summary>

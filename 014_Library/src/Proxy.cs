@@ -73,6 +73,16 @@ namespace Library
          // SoapHttpClientProtocol.Timeout is in milliseconds; the default ServiceTimeout of 0 is
          // passed on unchanged.
          the_manager.Timeout = ServiceTimeout;
+         // Requests go through the proxy when one is set, with the user and password when those
+         // are set too.
+         if (UseProxy)
+         {
+            the_manager.Proxy = new System.Net.WebProxy(ProxyHost,ProxyPort);
+            if (UseCredential)
+            {
+               the_manager.Proxy.Credentials = new System.Net.NetworkCredential(TheUser,ThePassword);
+            }
+         }
          return the_manager;
       }
    }
@@ -86,6 +96,8 @@ namespace Library
       private  ProxyForm      TheShadow;
       private  ProxyForm      TheImage;
       private  int            p_shadow;
+      private  Bitmap         p_image;
+      private  Bitmap         p_shade;
 
       // --- Constructor ------------------------------------------------------
       public ProxyPopup()
@@ -124,6 +136,8 @@ namespace Library
                }
             }
             State          = false;
+            p_image        = the_bitmap;
+            p_shade        = the_shadow;
             TheShadow      = new ProxyForm(the_shadow);
             TheImage       = new ProxyForm(the_bitmap);
             p_shadow       = 2;
@@ -139,7 +153,9 @@ namespace Library
       // --- Destructor -------------------------------------------------------
       ~ProxyPopup()
       {
-         DisplayOff();
+         // The forms belong to the thread that showed them, so a popup left showing is hidden
+         // there.
+         if (State) TheImage.BeginInvoke(new MethodInvoker(DisplayOff));
       }
 
       // --- Display On -------------------------------------------------------
@@ -150,8 +166,13 @@ namespace Library
       public void DisplayOn(bool fade, Form the_form, int x_pos, int y_pos)
       {
          // Any popup already showing is hidden first, so a second call restarts the display
-         // instead of stacking another one.
+         // instead of stacking another one. Hiding releases the forms, so new ones are made.
          DisplayOff();
+         if (TheImage.IsDisposed)
+         {
+            TheShadow      = new ProxyForm(p_shade);
+            TheImage       = new ProxyForm(p_image);
+         }
          TheShadow.Owner      = the_form;
          TheImage.Owner       = the_form;
          TheShadow.Opacity    =   0;
@@ -208,8 +229,7 @@ namespace Library
             the_form.Activate();
             TheImage.Visible   = false;
             TheShadow.Visible  = false;
-            // Both forms are disposed here, so this instance cannot show them again through
-            // DisplayOn.
+            // Both forms are disposed here; DisplayOn makes new ones to show again.
             TheImage.Dispose();
             TheShadow.Dispose();
          }

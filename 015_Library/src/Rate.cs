@@ -204,9 +204,8 @@ namespace Library
 				{
 					string line = d.ToString();
 					// A whole number gets ".0" so the value is written as a decimal, e.g. 5
-					// becomes "5.0". A value shown with a comma as its decimal sign also gains
-					// ".0".
-					if (line.IndexOf('.') == -1) line = line + ".0";
+					// becomes "5.0". A value with a fraction is written as it is shown.
+					if (AutoType.Test(line).StartsWith("Int")) line = line + ".0";
 					text = text + "\t\t<_"+i.ToString()+" Data=\""+line+"\"/>\r\n";
 				}
 			}

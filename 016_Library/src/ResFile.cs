@@ -473,9 +473,9 @@ namespace Library
       e.SizeOut = I;
       e.SizeIn = CompIn(c, Temp, f);
 
-      // When compression yields no size change the entry is marked uncompressed, since equal sizes
-      // are treated as stored raw.
-      if (e.SizeOut == e.SizeIn)
+      // The entry is marked with the compression its bytes were written with, even when LZW
+      // leaves the size unchanged.
+      if (c == ResCompress.None)
       {
         e.Compress = (byte)ResCompress.None;
       }
@@ -527,12 +527,17 @@ namespace Library
       {
         FileStream F = new FileStream(fname, FileMode.Open, FileAccess.Read);
 
-        ResFileHead Head = new ResFileHead();
-        Head.Test(F);
+        try
+        {
+          ResFileHead Head = new ResFileHead();
+          Head.Test(F);
 
-        Dir.Read(F);
-
-        F.Close();
+          Dir.Read(F);
+        }
+        finally
+        {
+          F.Close();
+        }
       }
       else
       {

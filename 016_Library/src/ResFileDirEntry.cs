@@ -104,7 +104,7 @@ namespace Library
       {
         // Saved percentage from packed versus original size, e.g. 1000 bytes packed to 250 gives
         // 75%.
-        Result += " (" + (100 - (SizeIn*100)/SizeOut).ToString().PadLeft(3) + "%)";
+        Result += " (" + (100 - (SizeIn*100L)/SizeOut).ToString().PadLeft(3) + "%)";
       }
 
       Result += " " + CRC.ToString("X").PadLeft(4, '0');

@@ -60,137 +60,149 @@ namespace Library
 
       int Max = rpath.Length;
 
-      for (int P3=0; P3<=Max; P3++)
+      // The archive is closed however the walk ends, a missing or invalid link included.
+      try
       {
-        if (P3 == Max)
+        for (int P3=0; P3<=Max; P3++)
         {
-          // Bit 2 marks the last segment, which is extracted; bit 1 alone means descend into an
-          // archive.
-          B |= 3;
-        }
-        else
-        {
-          char C = rpath[P3];
-
-          if (C == '|')
+          if (P3 == Max)
           {
-            B |= 1;
+            // Bit 2 marks the last segment, which is extracted; bit 1 alone means descend into an
+            // archive.
+            B |= 3;
           }
           else
           {
-            S += C;
-          }
-        }
+            char C = rpath[P3];
 
-        if (B != 0)
-        {
-          S = S.Trim();
-
-          if (S.Length == 0)
-          {
-            throw new Exception("Library.ResLoad - Invalid link");
-          }
-
-          if (F == null)
-          {
-            if (File.Exists(S))
+            if (C == '|')
             {
-              if ((B & 2) != 0)
+              B |= 1;
+            }
+            else
+            {
+              S += C;
+            }
+          }
+
+          if (B != 0)
+          {
+            S = S.Trim();
+
+            if (S.Length == 0)
+            {
+              throw new Exception("Library.ResLoad - Invalid link");
+            }
+
+            if (F == null)
+            {
+              if (File.Exists(S))
               {
-                File.Copy(S, fname, true);
+                if ((B & 2) != 0)
+                {
+                  File.Copy(S, fname, true);
+                }
+                else
+                {
+                  F = new FileStream(S, FileMode.Open, FileAccess.Read);
+                  // For the outer file the region ends at its length; P1 then skips the header.
+                  P2 = P1 + (int)F.Length;
+                  P1 += ResFile.Test(F);
+                }
               }
               else
               {
-                F = new FileStream(S, FileMode.Open, FileAccess.Read);
-                // For the outer file the region ends at its length; P1 then skips the header.
-                P2 = P1 + (int)F.Length;
-                P1 += ResFile.Test(F);
+                throw new Exception("Library.ResLoad - Link \"" + S + "\" not found");
               }
             }
             else
             {
-              throw new Exception("Library.ResLoad - Link \"" + S + "\" not found");
-            }
-          }
-          else
-          {
-            // Last four bytes of the region hold the entry count, as in ResFileDir.
-            P2 -= 4;
+              // Last four bytes of the region hold the entry count, as in ResFileDir.
+              P2 -= 4;
 
-            F.Seek(P2, SeekOrigin.Begin);
-            int D = ByteStream.GetInt32(F);
+              F.Seek(P2, SeekOrigin.Begin);
+              int D = ByteStream.GetInt32(F);
 
-            // Same bound as ResFileDir.Read, taken against P2 as the region end.
-            if ((D < 0) || (D > P2 / ResFileDirEntry.Length))
-            {
-              throw new Exception("Library.ResLoad - Invalid link \"" + S + "\"");
-            }
-
-            P2 -= D * ResFileDirEntry.Length;
-
-            F.Seek(P2, SeekOrigin.Begin);
-            bool E = true;
-
-            for (int I=0; I<D; I++)
-            {
-              ResFileDirEntry ER = new ResFileDirEntry();
-              ER.Read(F);
-
-              if (string.Compare(ER.Name, ResFileDirName.Name(S), true) == 0)
+              // Same bound as ResFileDir.Read, taken against P2 as the region end.
+              if ((D < 0) || (D > P2 / ResFileDirEntry.Length))
               {
-                F.Seek(P1, SeekOrigin.Begin);
+                throw new Exception("Library.ResLoad - Invalid link \"" + S + "\"");
+              }
 
-                if ((B & 2) != 0)
-                {
-                  int L = ER.SizeIn;
-                  byte[] T = new byte[L];
-                  F.Read(T, 0, L);
-                  FileStream G = new FileStream(fname, FileMode.Create, FileAccess.Write);
-                  ResFile.CompOut((ResCompress)ER.Compress, T, G);
-                  G.Close();
+              P2 -= D * ResFileDirEntry.Length;
 
-                  the_date = ER.Date;
-                  the_size = ER.SizeOut;
-                  the_crc = ER.CRC;
-                }
-                else
+              F.Seek(P2, SeekOrigin.Begin);
+              bool E = true;
+
+              for (int I=0; I<D; I++)
+              {
+                ResFileDirEntry ER = new ResFileDirEntry();
+                ER.Read(F);
+
+                if (string.Compare(ER.Name, ResFileDirName.Name(S), true) == 0)
                 {
-                  // A nested archive can be entered only if stored uncompressed, because its bytes
-                  // are addressed directly in the outer file.
-                  if (ER.Compress == (byte)ResCompress.None)
+                  F.Seek(P1, SeekOrigin.Begin);
+
+                  if ((B & 2) != 0)
                   {
-                    // Narrows the region to this entry's block and skips the nested header.
-                    P2 = P1 + ER.SizeIn;
-                    P1 += ResFile.Test(F);
+                    int L = ER.SizeIn;
+                    byte[] T = new byte[L];
+                    F.Read(T, 0, L);
+                    FileStream G = new FileStream(fname, FileMode.Create, FileAccess.Write);
+                    try
+                    {
+                      ResFile.CompOut((ResCompress)ER.Compress, T, G);
+                    }
+                    finally
+                    {
+                      G.Close();
+                    }
+
+                    the_date = ER.Date;
+                    the_size = ER.SizeOut;
+                    the_crc = ER.CRC;
                   }
                   else
                   {
-                    throw new Exception("Library.ResLoad - Cannot compress link \"" + S + "\"");
+                    // A nested archive can be entered only if stored uncompressed, because its bytes
+                    // are addressed directly in the outer file.
+                    if (ER.Compress == (byte)ResCompress.None)
+                    {
+                      // Narrows the region to this entry's block and skips the nested header.
+                      P2 = P1 + ER.SizeIn;
+                      P1 += ResFile.Test(F);
+                    }
+                    else
+                    {
+                      throw new Exception("Library.ResLoad - Cannot compress link \"" + S + "\"");
+                    }
                   }
+
+                  E = false;
+                  break;
                 }
 
-                E = false;
-                break;
+                // Entries are scanned in order, so P1 accumulates the offset of the matching block.
+                P1 += ER.SizeIn;
               }
 
-              // Entries are scanned in order, so P1 accumulates the offset of the matching block.
-              P1 += ER.SizeIn;
+              if (E)
+              {
+                throw new Exception("Library.ResLoad - Link \"" + S + "\" not found");
+              }
             }
 
-            if (E)
-            {
-              throw new Exception("Library.ResLoad - Link \"" + S + "\" not found");
-            }
+            B = 0;
+            S = string.Empty;
           }
-
-          B = 0;
-          S = string.Empty;
         }
       }
-
-      if (F != null)
+      finally
       {
-        F.Close();
+        if (F != null)
+        {
+          F.Close();
+        }
       }
     }
 
@@ -200,7 +212,15 @@ namespace Library
     public byte[] LoadByte(string rpath)
     {
       string fname = Path.GetTempFileName();
-      Extract(rpath, fname);
+      try
+      {
+        Extract(rpath, fname);
+      }
+      catch (Exception)
+      {
+        File.Delete(fname);
+        throw;
+      }
 
       FileStream F = new FileStream(fname, FileMode.Open, FileAccess.Read);
       int I = (int)F.Length;
@@ -227,7 +247,15 @@ namespace Library
     public Bitmap LoadImage(string rname)
     {
       string fname = Path.GetTempFileName();
-      Extract(rname, fname);
+      try
+      {
+        Extract(rname, fname);
+      }
+      catch (Exception)
+      {
+        File.Delete(fname);
+        throw;
+      }
 
       Bitmap Result = Picture.SafeLoad(fname);
       File.Delete(fname);
