@@ -36,14 +36,11 @@ namespace Library
 			        DataOut.MarkupOut(false) + "\t\t</Out>\r\n\t\t<Option>\r\n" + DataOption.MarkupOut(false) + "\t\t</Option>\r\n" ) ;
 				byte[] buffer = ProdService.File ( markup ) ;
 				string path = Path.GetTempFileName() ;
-				FileStream stream = new FileStream ( path , FileMode.Create , FileAccess.Write ) ;
 				try {
-					stream.Write ( buffer , 0 , buffer.Length ) ;
-					stream.Close() ;
+					File.WriteAllBytes ( path , buffer ) ;
 					TheGraph.Reset () ;
 					TheGraph.FileIn ( path ) ;
 				} finally {
-					stream.Close() ;
 					File.Delete ( path ) ;
 				}
 			} catch ( Exception exc ) {
