@@ -16,14 +16,28 @@ namespace Tests
       C.PutText("Illustration for John Smith");
       C.NewParagraph();
       C.PutLine(1440, 2880, 10800, 2880, 20);
-      Bitmap B = new Bitmap(40, 30);
-      Graphics G = Graphics.FromImage(B);
-      G.Clear(Color.SteelBlue);
-      G.Dispose();
-      C.PutImage(1440, 3600, 2880, 2160, B, false);
+      C.PutImage(1440, 3600, 2880, 2160, Solid(40, 30, Color.SteelBlue), false);
       C.NewPage();
       C.PutText("Page two");
       return C;
+    }
+
+    private static Bitmap Solid(int Width, int Height, Color Fill)
+    {
+      Bitmap B = new Bitmap(Width, Height);
+      Graphics G = Graphics.FromImage(B);
+      G.Clear(Fill);
+      G.Dispose();
+      return B;
+    }
+
+    private static int DifferentPixels(Bitmap A, Bitmap B)
+    {
+      int N = 0;
+      for (int Y = 0; Y < A.Height; Y++)
+        for (int X = 0; X < A.Width; X++)
+          if (A.GetPixel(X, Y).ToArgb() != B.GetPixel(X, Y).ToArgb()) N++;
+      return N;
     }
 
     private static int DrawnPixels(Bitmap B, Color Background)
@@ -60,13 +74,7 @@ namespace Tests
       Assert.Throws<Exception>(() => new Canvas().FileIn(Name));
 
       // Deleting a page whose image two later images reuse: the last page still shows its own.
-      Bitmap Red = new Bitmap(8, 8), Blue = new Bitmap(8, 8);
-      Graphics G = Graphics.FromImage(Red);
-      G.Clear(Color.Red);
-      G.Dispose();
-      G = Graphics.FromImage(Blue);
-      G.Clear(Color.Blue);
-      G.Dispose();
+      Bitmap Red = Solid(8, 8, Color.Red), Blue = Solid(8, 8, Color.Blue);
       Canvas E = new Canvas();
       E.PutImage(1440, 1440, 1440, 1440, Red, false);
       E.NewPage();
@@ -124,10 +132,7 @@ namespace Tests
           ProdGraphLoad.Invoke(Install.Dir, Profile.GetString("ObjGraph"), Profile, Person, In[I], Out[I], Option, G);
           B[I] = G.Draw(320, 240);
         }
-        int Differ = 0;
-        for (int Row = 0; Row < 240; Row++)
-          for (int Column = 0; Column < 320; Column++)
-            if (B[0].GetPixel(Column, Row).ToArgb() != B[1].GetPixel(Column, Row).ToArgb()) Differ++;
+        int Differ = DifferentPixels(B[0], B[1]);
         Assert.True(Differ > 5000, Name + " " + Differ);
       }
       Packet Bad = new Packet();
@@ -163,11 +168,7 @@ namespace Tests
 
       // Clipping to a range inside the series draws only its bars.
       H.ClippingOn(2, 3);
-      B = H.Draw(320, 240);
-      int Differ = 0;
-      for (int Row = 0; Row < 240; Row++)
-        for (int Column = 0; Column < 320; Column++)
-          if (A.GetPixel(Column, Row).ToArgb() != B.GetPixel(Column, Row).ToArgb()) Differ++;
+      int Differ = DifferentPixels(A, H.Draw(320, 240));
       Assert.True(Differ > 1000, Differ.ToString());
     }
   }
