@@ -60,10 +60,10 @@ public void AppendNumber( int size, int number )
 public void AppendNumber( int size, decimal number, int precision )
 {
   if ( state > D_UNUSED ) {
-    NumberFormatInfo i = new NumberFormatInfo();
+    NumberFormatInfo format = new NumberFormatInfo();
     // With two digits, 1234.5m prints as "1,234.50" using invariant group and decimal separators.
-    i.NumberDecimalDigits = precision;
-    Write( number.ToString( "N", i ).PadLeft( size, ' ') );
+    format.NumberDecimalDigits = precision;
+    Write( number.ToString( "N", format ).PadLeft( size, ' ') );
   }
 }
 /**
@@ -92,8 +92,8 @@ public void AppendFile( string name )
     byte[] buf = new byte[n];
     f_in.Read( buf, 0, n );
     f_in.Close();
-    UTF8Encoding b = new UTF8Encoding();
-    Write( b.GetString( buf, 0, n ) );
+    UTF8Encoding utf8 = new UTF8Encoding();
+    Write( utf8.GetString( buf, 0, n ) );
   }
 }
 /**
@@ -125,10 +125,10 @@ private void Write( string text )
   }
   // UTF8Encoding without arguments writes no byte order mark, so appended pieces concatenate
   // cleanly.
-  UTF8Encoding b = new UTF8Encoding();
-  byte[] B = b.GetBytes( text );
-  int n = B.Length;
-  f_out.Write( B, 0, n );
+  UTF8Encoding utf8 = new UTF8Encoding();
+  byte[] bytes = utf8.GetBytes( text );
+  int n = bytes.Length;
+  f_out.Write( bytes, 0, n );
 }
 }
 }
