@@ -559,10 +559,9 @@ namespace FormUL
 			if (ValidPreview)
 				if (PreviewPrint.Visible)
 					{
-					// The decimal(85,0,0,false,1) constructor builds 8.5 (mantissa 85, scale 1);
-					// PixelPerInch turns that page width into the resolution the pages are drawn
-					// at.
-					int draw = PreviewPrint.PixelPerInch(new decimal(85, 0, 0, false, (byte)1));		// 8.5
+					// PixelPerInch turns the 8.5 inch page width into the resolution the pages are
+					// drawn at.
+					int draw = PreviewPrint.PixelPerInch(8.5m);
 					// Pages are redrawn only when the resolution really changes, so repeated
 					// resize events at the same width cost nothing.
 					if (TheCanvas.DrawResolution != draw)

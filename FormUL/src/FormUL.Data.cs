@@ -332,12 +332,12 @@ namespace FormUL {
 			if (CheckADB.Enabled) {
 				DataIn["ADB"] = CheckADB.Checked;
 				if (CheckADB.Checked) {
-					decimal d_low = (decimal)Profile.GetDecimal("ADB().MinAmount");
+					decimal d_low = Profile.GetDecimal("ADB().MinAmount");
 					// The rider amount may not exceed the product maximum or the first-year base
 					// death benefit, whichever is smaller.
 					decimal d_high = Math.Min(
-					(decimal)Profile.GetDecimal("ADB().MaxAmount"),
-					(decimal)DBA[AgeStart]
+					Profile.GetDecimal("ADB().MaxAmount"),
+					DBA[AgeStart]
 					);
 					decimal d = TextForm.GetDecimal(TextADBAmount.Text);
 					if (d < d_low || d > d_high) {
@@ -353,10 +353,10 @@ namespace FormUL {
 			if (CheckTR.Enabled) {
 				DataIn["TR"] = CheckTR.Checked;
 				if (CheckTR.Checked) {
-					decimal d_low = (decimal)Profile.GetDecimal("TR().MinAmount");
+					decimal d_low = Profile.GetDecimal("TR().MinAmount");
 					// The term amount may reach three times the first-year death benefit; for
 					// example, a base of 100,000 allows up to 300,000.
-					decimal d_high = (decimal)DBA[AgeStart] * 3;
+					decimal d_high = DBA[AgeStart] * 3;
 					decimal d = TextForm.GetDecimal(TextTRAmount.Text);
 					if (d < d_low || d > d_high) {
 						throw new Validation(

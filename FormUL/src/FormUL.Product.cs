@@ -748,7 +748,7 @@ namespace FormUL
           // monthly and the last three modes. For example, a modal payment of 100 paid quarterly
           // adds 400 a year.
           int[] modeMult = new int[]{1, 2, 4, 12, 12, 12, 12};
-          decimal premium = DataIn.GetDecimal("Premium") + MP[AgeStart] * (decimal)modeMult[DataIn.GetInt32("ModePrem")];
+          decimal premium = DataIn.GetDecimal("Premium") + MP[AgeStart] * modeMult[DataIn.GetInt32("ModePrem")];
           decimal min = DataGuide.GetDecimal("MAP");
           // The total of annual premium and annualized modal premium must reach the minimum annual
           // premium (MAP) from the guideline step before values are worked out.

@@ -402,9 +402,9 @@ private System.Windows.Forms.MenuItem MainHelpLine0;
 					Controls.Remove(PushCancel);
 					AcceptButton = null;
 					CancelButton = null;
-					Rectangle FormRect1 = ClientRectangle;
-					FormRect1.Inflate(-4,-4);
-					TabBase.Bounds = FormRect1;
+					Rectangle FormRect = ClientRectangle;
+					FormRect.Inflate(-4,-4);
+					TabBase.Bounds = FormRect;
 					break;
 				// View mode shows a fixed case, so the window buttons, the File and Demo menus and
 				// the agent and client pages are removed.
