@@ -16,7 +16,7 @@ public partial class Canvas
 {
 	// Variables
 
-	private string[] print;
+	private string[] printers;
 	private TheDevice device;
 	private ArrayList images;
 	private ArrayList polys;
@@ -54,19 +54,19 @@ public partial class Canvas
 		{
 			if(list.Length > 0)
 			{
-				list += (char)9;
+				list += '\t';
 			}
 			list += pname;
 		}
 		if(list.Length == 0)
 		{
-			print = null;
+			printers = null;
 		}
 		else
 		{
 			// Tab is used as the separator because it cannot appear in the printer names gathered
 			// here.
-			print = list.Split((char)9);
+			printers = list.Split('\t');
 		}
 
 		// Create
@@ -88,7 +88,7 @@ public partial class Canvas
 	{
 		get
 		{
-			return print;
+			return printers;
 		}
 	}
 
@@ -2186,23 +2186,23 @@ public partial class Canvas
 				MyImage image = (MyImage)images[i];
 				if(image.page == d)
 				{
-					int isref = image.sdraw.Width * 72 / 1440;
-					int isrey = image.sdraw.Height * 72 / 1440;
+					int isdx = image.sdraw.Width * 72 / 1440;
+					int isdy = image.sdraw.Height * 72 / 1440;
 					int ipdx = image.pdraw.X * 72 / 1440;
 					// PDF's origin is at the bottom left, so y is flipped against the page height
 					// and the image height is subtracted to place its lower edge.
-					int ipdy = height - (image.pdraw.Y * 72 / 1440) - isrey;
-					int islo = (int)iwide[i];
+					int ipdy = height - (image.pdraw.Y * 72 / 1440) - isdy;
+					int islot = (int)iwide[i];
 					j = image.refer;
 					if(j != -1)
 					{
 						// A referring entry has no bitmap of its own, so it uses the slot of the
 						// entry it points at. That makes both draw the same XObject.
-						islo = (int)iwide[j];
+						islot = (int)iwide[j];
 					}
-					if(islo > 0)
+					if(islot > 0)
 					{
-						sdraw += "q\r\n  " + isref +" 0 0 " + isrey + " " + ipdx + " " + ipdy + " cm\r\n  /I" + (islo - 1) + " Do\r\nQ\r\n";
+						sdraw += "q\r\n  " + isdx +" 0 0 " + isdy + " " + ipdx + " " + ipdy + " cm\r\n  /I" + (islot - 1) + " Do\r\nQ\r\n";
 					}
 				}
 			}
