@@ -247,8 +247,8 @@ namespace Library
 			// Heading cells use a font 1.2 times the control font and data cells use the plain
 			// size. All column widths follow from the data size, e.g. at size 10 the age column is
 			// 20, the pad 10 and each data column 80.
-			int font_cell = (int)(size * (float)1.2);
-			int font_data = (int)(size * (float)1.0);
+			int font_cell = (int)(size * 1.2f);
+			int font_data = (int)(size * 1.0f);
 
 			wide_age = (font_data * 2);
 			wide_pad = (font_data * 1);
@@ -289,7 +289,7 @@ namespace Library
 				Ledger.YSize(i + 1, font_cell + 6);
 			}
 
-			Ledger.CellAlignX = 1;
+			Ledger.CellAlignX = GridContent.AlignCenter;
 			Ledger.FontName = name;
 			Ledger.FontSize = font_cell;
 			Ledger.FontBold = true;
@@ -306,7 +306,7 @@ namespace Library
 				}
 			}
 
-			Ledger.CellAlignX = 2;
+			Ledger.CellAlignX = GridContent.AlignRight;
 			Ledger.FontName = name;
 			Ledger.FontSize = font_data;
 			Ledger.FontBold = false;
@@ -643,17 +643,17 @@ namespace Library
 					// CREATE MENU
 					MyMenu menu = new MyMenu(x, y);
 
-					bool flag = true;
+					bool copyable = true;
 					// Copying is left out when the current value matches no named choice, so such
 					// a value is never spread across ages.
 					if (cell_data.Keys.Count > 0)
 					{
 						if (cell_data.KeyFind(cell_data.Data[y]) == -1)
 						{
-							flag = false;
+							copyable = false;
 						}
 					}
-					if (flag)
+					if (copyable)
 					{
 						menu.MenuItems.Add(new MenuItem("Copy",
 							new MenuItem[] {
