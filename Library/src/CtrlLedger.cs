@@ -158,8 +158,8 @@ namespace Library
 
       switch( x_align )
       {
-       case 1: px = cpos.X + ( csize.Width / 2 ) - ( tsize.Width / 2 ); break;
-       case 2: px = cpos.X + csize.Width - tsize.Width; break;
+       case GridContent.AlignCenter: px = cpos.X + ( csize.Width / 2 ) - ( tsize.Width / 2 ); break;
+       case GridContent.AlignRight: px = cpos.X + csize.Width - tsize.Width; break;
       }
       switch( y_align )
       {
@@ -194,7 +194,7 @@ namespace Library
     {
      switch( value )
      {
-      case 0: case 1: case 2: x_align = value; break;
+      case GridContent.AlignLeft: case GridContent.AlignCenter: case GridContent.AlignRight: x_align = value; break;
       default: throw new Exception( "Library.CtrlLedger - Invalid alignment" );
      }
     }
@@ -718,33 +718,33 @@ namespace Library
      {
       y_test--;
       y_test += index;
-      int y_knew = 0;
+      int run_pos = 0;
       for( int j = 1 ; j <= gsize.Height ; j++ )
       {
        int ch = (int)gcell[ 0 , j ];
        // Only body rows fully visible below the headings can be hit; a row partly cut off at the
        // top or bottom never becomes the target.
-       if( ( y_knew - index >= hpel ) && ( y_knew - index + ch <= Height ) )
+       if( ( run_pos - index >= hpel ) && ( run_pos - index + ch <= Height ) )
        {
-        if( y_test >= y_knew && y_test < y_knew + ch )
+        if( y_test >= run_pos && y_test < run_pos + ch )
         {
          y_target = j;
-         y_knew = 0;
+         run_pos = 0;
          for( int i = 1 ; i <= gsize.Width ; i++ )
          {
           int cw = (int)gcell[ i , 0 ];
-          // y_knew is reused here as the running x position across columns.
-          if( x_test >= y_knew && x_test < y_knew + cw )
+          // run_pos is reused here as the running x position across columns.
+          if( x_test >= run_pos && x_test < run_pos + cw )
           {
            x_target = i;
            break;
           }
-          y_knew += cw;
+          run_pos += cw;
          }
          break;
         }
        }
-       y_knew += ch;
+       run_pos += ch;
       }
      }
 
