@@ -110,7 +110,7 @@ namespace Library {
             // 
             // ListSelect
             // 
-            this.ListSelect.Anchor = (AnchorStyles)(AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left);
+            this.ListSelect.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left;
             this.ListSelect.Location = new Point(4, 8);
             this.ListSelect.Name = "ListSelect";
             this.ListSelect.Size = new System.Drawing.Size(184, 82);
@@ -118,7 +118,7 @@ namespace Library {
             // 
             // PushCancel
             // 
-            this.PushCancel.Anchor = ((AnchorStyles)(AnchorStyles.Bottom | AnchorStyles.Left));
+            this.PushCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
             this.PushCancel.DialogResult = DialogResult.Cancel;
             this.PushCancel.Location = new Point(96, 100);
             this.PushCancel.Name = "PushCancel";
@@ -128,7 +128,7 @@ namespace Library {
             // 
             // PushOK
             // 
-            this.PushOK.Anchor = ((AnchorStyles)(AnchorStyles.Bottom | AnchorStyles.Left));
+            this.PushOK.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
             this.PushOK.DialogResult = DialogResult.OK;
             this.PushOK.Location = new Point(28, 100);
             this.PushOK.Name = "PushOK";
@@ -208,7 +208,7 @@ namespace Library {
         //--------------------
         public static ArrayList Load(String f_dir, String f_prefix, String f_name) {
 
-            ArrayList group = new ArrayList(); ;
+            ArrayList group = new ArrayList();
             try {
 
                 // The path is plain concatenation, so f_dir must end with a directory separator.
@@ -217,17 +217,17 @@ namespace Library {
                 int n1 = (int)fs1.Length;
                 byte[] bytes;
                 try {
-                    // If the length wraps to a negative int in the cast above, this checked
-                    // conversion throws OverflowException and Load reports it.
-                    bytes = new byte[checked((uint)n1)];
+                    // If the length wraps to a negative int in the cast above, the array size
+                    // throws OverflowException and Load reports it.
+                    bytes = new byte[n1];
                     fs1.Read(bytes, 0, n1);
                 }
                 finally {
                     fs1.Close();
                 }
 
-                UTF8Encoding uTF8 = new UTF8Encoding();
-                String markUp = uTF8.GetString(bytes, 0, n1);
+                UTF8Encoding utf8 = new UTF8Encoding();
+                String markUp = utf8.GetString(bytes, 0, n1);
 
                 XmlDocument markDoc = new XmlDocument();
                 // With no resolver, external entities or DTDs named in the file are not fetched.
