@@ -138,32 +138,32 @@ namespace Library
             // X picks one of 7 columns in 6-degree bands and Y one of 4 rows in 5-degree bands.
             // The result runs from 0 to 27, so irotate needs 28 images. Example: X=8, Y=12 gives
             // 4*4+2 = 18.
-            int wid,vtc,sum;
+            int col,row,sum;
             if(aview.X<-18f) {
-                wid = 0;
+                col = 0;
             } else if(aview.X<-12f) {
-                wid = 1;
+                col = 1;
             } else if(aview.X<-6f) {
-                wid = 2;
+                col = 2;
             } else if(aview.X<6f) {
-                wid = 3;
+                col = 3;
             } else if(aview.X<12f) {
-                wid = 4;
+                col = 4;
             } else if(aview.X<18f) {
-                wid = 5;
+                col = 5;
             } else {
-                wid = 6;
+                col = 6;
             }
             if(aview.Y<5f) {
-                vtc = 0;
+                row = 0;
             } else if(aview.Y<10f) {
-                vtc = 1;
+                row = 1;
             } else if(aview.Y<15f) {
-                vtc = 2;
+                row = 2;
             } else {
-                vtc = 3;
+                row = 3;
             }
-            sum = wid*4 + vtc;
+            sum = col*4 + row;
             return sum;
         }
 
@@ -174,7 +174,7 @@ namespace Library
             // Handles are tested in the order view, light, title, legend, so where they overlap
             // the earlier one wins. Paint draws them in reverse order, so the winner is also the
             // one on top.
-            int sum = 0;
+            int target = 0;
             Point cpos;
             Size csiz;
             int ind = RotateIndex();
@@ -182,13 +182,13 @@ namespace Library
             csiz = irotate[ind].Size;
             Rectangle crec = new Rectangle(cpos.X-csiz.Width/2,cpos.Y-csiz.Height/2,csiz.Width,csiz.Height);
             if(crec.Contains(mx,my)) {
-                sum = 1;
+                target = 1;
             } else {
                 cpos = alight.GetPoint();
                 csiz = ilight.Size;
                 crec = new Rectangle(cpos.X-csiz.Width/2,cpos.Y-csiz.Height/2,csiz.Width,csiz.Height);
                 if(crec.Contains(mx,my)) {
-                    sum = 2;
+                    target = 2;
                 } else {
                     // Title and legend positions are fractions of the preview size. Example:
                     // ptitle.X=0.5, bsize.Width=300, bpos.X=10 gives x=160.
@@ -196,18 +196,18 @@ namespace Library
                     csiz = ititle.Size;
                     crec = new Rectangle(cpos.X-csiz.Width/2,cpos.Y-csiz.Height/2,csiz.Width,csiz.Height);
                     if(crec.Contains(mx,my)) {
-                        sum = 3;
+                        target = 3;
                     } else {
                         cpos = new Point(bpos.X+(int)(plegend.X*bsize.Width),bpos.Y+(int)(plegend.Y*bsize.Height));
                         csiz = ilegend.Size;
                         crec = new Rectangle(cpos.X-csiz.Width/2,cpos.Y-csiz.Height/2,csiz.Width,csiz.Height);
                         if(crec.Contains(mx,my)) {
-                            sum = 4;
+                            target = 4;
                         }
                     }
                 }
             }
-            return sum;
+            return target;
         }
 
         /// <summary>
