@@ -1983,14 +1983,14 @@ namespace Library
             l = ByteStream.GetInt16 (fs) ;
             ba = this.ReadBytes (fs , l) ;
             String id = utf8.GetString (ba , 0 , l) ;
-            int i1 = ByteStream.GetInt16 (fs) ;
-            int i2 = ByteStream.GetInt16 (fs) ;
+            int dmin = ByteStream.GetInt16 (fs) ;
+            int dmax = ByteStream.GetInt16 (fs) ;
             Color c = Color.FromArgb (ByteStream.GetInt32 (fs)) ;
             int t = ByteStream.GetByte (fs) ;
             // The series must be added before SetValue, because SetValue looks it up by ID. The
-            // value count is taken from i1..i2.
-            this.DataAdd (id , i1 , i2 , c , t) ;
-            for (m = i1 ; m <= i2 ; m++)
+            // value count is taken from dmin..dmax.
+            this.DataAdd (id , dmin , dmax , c , t) ;
+            for (m = dmin ; m <= dmax ; m++)
             {
               this.SetValue (id , m , ByteStream.GetDouble (fs)) ;
             }
@@ -2007,29 +2007,29 @@ namespace Library
 
           // Row Label.
           case 3 :
-            double id3 = ByteStream.GetDouble (fs) ;
+            double rindex = ByteStream.GetDouble (fs) ;
             l = ByteStream.GetInt16 (fs) ;
             ba = this.ReadBytes (fs , l) ;
-            String s3 = utf8.GetString (ba , 0 , l) ;
-            this.RowAdd (id3 , s3) ;
+            String rtext = utf8.GetString (ba , 0 , l) ;
+            this.RowAdd (rindex , rtext) ;
             break ;
 
           // Clipping.
           case 4 :
-            int m4 = ByteStream.GetByte (fs) ;
+            int cm = ByteStream.GetByte (fs) ;
 
-            int i4 = ByteStream.GetInt16 (fs) ;
+            int cmin = ByteStream.GetInt16 (fs) ;
 
-            int i5 = ByteStream.GetInt16 (fs) ;
+            int cmax = ByteStream.GetInt16 (fs) ;
 
-            switch (m4)
+            switch (cm)
             {
               case 0 :
                 this.ClippingOff () ;
                 break ;
 
               case 1 :
-                this.ClippingOn (i4 , i5) ;
+                this.ClippingOn (cmin , cmax) ;
                 break ;
 
               default :
@@ -2039,20 +2039,14 @@ namespace Library
 
           // View position.
           case 5 :
-            float x51 = ByteStream.GetSingle (fs) ;
-            this.ViewX = x51 ;
-
-            float x52 = ByteStream.GetSingle (fs) ;
-            this.ViewY = x52 ;
+            this.ViewX = ByteStream.GetSingle (fs) ;
+            this.ViewY = ByteStream.GetSingle (fs) ;
             break ;
 
           // Light position.
           case 6 :
-            float x61 = ByteStream.GetSingle (fs) ;
-            this.LightX = x61 ;
-
-            float x62 = ByteStream.GetSingle (fs) ;
-            this.LightY = x62 ;
+            this.LightX = ByteStream.GetSingle (fs) ;
+            this.LightY = ByteStream.GetSingle (fs) ;
             break ;
 
           // Back drop.
@@ -2150,15 +2144,15 @@ namespace Library
             this.TitleX = ByteStream.GetSingle (fs) ;
             this.TitleY = ByteStream.GetSingle (fs) ;
             m = ByteStream.GetByte (fs) ;
-            String[] s10 = new String[m] ;
+            String[] tt = new String[m] ;
             for (n = 0 ; n < m ; n++)
             {
               l = ByteStream.GetInt16 (fs) ;
               ba = this.ReadBytes (fs , l) ;
-              s10[n] = utf8.GetString (ba , 0 , l) ;
+              tt[n] = utf8.GetString (ba , 0 , l) ;
             }
-            float f10 = ByteStream.GetSingle (fs);
-            this.TitleText (s10 , f10) ;
+            float ts = ByteStream.GetSingle (fs);
+            this.TitleText (tt , ts) ;
             break ;
 
           // Legend.
