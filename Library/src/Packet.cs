@@ -334,15 +334,15 @@ namespace Library {
                                 r += "</Packet>\r\n\t\t</" + s + ">\r\n";
                             }
                             else {
-                                String k = String.Empty;
-                                String t = String.Empty;
-                                Format(d, ref k, ref t);
-                                t = HtmlEscape(t);
-                                if (has_type || (k == "String" && AutoType.Test(t) != "String")) {
-                                    r += "\t\t<" + s + " Type=\"" + k + "\" Data=\"" + t + "\"/>\r\n";
+                                String type = String.Empty;
+                                String text = String.Empty;
+                                Format(d, ref type, ref text);
+                                text = HtmlEscape(text);
+                                if (has_type || (type == "String" && AutoType.Test(text) != "String")) {
+                                    r += "\t\t<" + s + " Type=\"" + type + "\" Data=\"" + text + "\"/>\r\n";
                                 }
                                 else {
-                                    r += "\t\t<" + s + " Data=\"" + t + "\"/>\r\n";
+                                    r += "\t\t<" + s + " Data=\"" + text + "\"/>\r\n";
                                 }
                             }
                         }
@@ -649,8 +649,7 @@ namespace Library {
         /// <param name="name"></param>
         /// <returns>If the value is not found, an exception is thrown.</returns>
         public Object GetData(String name) {
-            Object r = bank.GetValue(name).data;
-            return r;
+            return bank.GetValue(name).data;
         }
         /// <summary>
         /// Returns the requested element from the requested array.
@@ -659,8 +658,7 @@ namespace Library {
         /// <param name="index"></param>
         /// <returns>If the array is not found, an exception is thrown.</returns>
         public Object GetData(String name, int index) {
-            Object r = bank.GetArray(name).Get(index);
-            return r;
+            return bank.GetArray(name).Get(index);
         }
 
         public String GetString(String name) {
