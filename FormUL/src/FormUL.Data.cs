@@ -74,9 +74,9 @@ namespace FormUL {
 		}
 
 		private void PullDataPerson() {
-			// In any mode other than New or Edit the stored person data is left untouched.
+			// In any mode other than Create or Edit the stored person data is left untouched.
 			switch (this.Mode) {
-				case ProdFormMode.New:
+				case ProdFormMode.Create:
 				case ProdFormMode.Edit:
 					// person
 					DataPerson.Reset();

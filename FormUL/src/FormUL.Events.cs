@@ -41,17 +41,17 @@ namespace FormUL
 		
 		private void FormUL_Closing(object sender,System.ComponentModel.CancelEventArgs args)
 			{
-			// New and Edit modes close only once the store step succeeds; Competitor mode, when
+			// Create and Edit modes close only once the store step succeeds; View mode, when
 			// closing with OK, must first produce output and then have a description.
 			switch (Mode)
 				{
-				case ProdFormMode.New       :
+				case ProdFormMode.Create    :
 				case ProdFormMode.Edit      :
 					if (!StoreResolve())
 						args.Cancel = true;
 					break;
 				
-				case ProdFormMode.Competitor:
+				case ProdFormMode.View      :
 					if (DialogResult == System.Windows.Forms.DialogResult.OK)
 						{
 						PullDataDescribe();
