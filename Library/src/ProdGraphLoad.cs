@@ -1,11 +1,7 @@
 using System;
 using System.IO;
 using System.Xml;
-using System.Reflection;
-using System.Text;
-using System.Security.Cryptography;
 using System.Windows.Forms;
-using System.Drawing;
 using Library;
 
 namespace Library
