@@ -96,7 +96,7 @@ namespace Start
 
         Canvas Pages = new Canvas();
         ArrayList Graphs = new ArrayList();
-        DialogResult R = ProdFormLoad.Invoke(Dir, "FormUL", Mode, Product, Describe, Person, In, Out, OptPrint, Pages, Graphs, ProxyMode.UseLocal, Setup, States);
+        DialogResult R = ProdFormLoad.Invoke(Dir, "FormUL", Mode, Product, Describe, Person, In, Out, OptPrint, Pages, Graphs, ProxyMode.Local, Setup, States);
         Console.WriteLine("Result: " + R.ToString() + ((R == DialogResult.OK) ? ", " + Pages.PageTotal + " pages, " + Graphs.Count + " graphs, description \"" + Describe.GetString("Description") + "\"" : string.Empty));
       }
       catch (Exception e)

@@ -80,7 +80,7 @@ namespace Tests
         T.Start();
         try
         {
-          Result = ProdFormLoad.Invoke(Install.Dir, "FormUL", Mode, Data[0], Data[1], Data[2], Data[3], Data[4], Data[5], Pages, Graphs, ProxyMode.UseLocal, new ProxySetup(), States());
+          Result = ProdFormLoad.Invoke(Install.Dir, "FormUL", Mode, Data[0], Data[1], Data[2], Data[3], Data[4], Data[5], Pages, Graphs, ProxyMode.Local, new ProxySetup(), States());
         }
         catch (Exception E) { Error = E; }
         T.Stop();

@@ -586,7 +586,7 @@ namespace FormUL {
 			this.Cursor = Cursors.WaitCursor;
 			// Any error from the graph load is shown as a warning rather than passed on.
 			try {
-				if (p_mode == ProxyMode.Svc) {
+				if (p_mode == ProxyMode.Service) {
 					ProdGraphLoad.Service(
 					this, p_setup,
 					"SSL", "SSL", ProdIndex,

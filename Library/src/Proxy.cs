@@ -117,7 +117,7 @@ namespace Library
             Bitmap               the_shadow;
 
             the_reader      = new ResLoad();
-            the_bitmap      = (Bitmap)the_reader.LoadImage(the_file + "|Service.BMP");
+            the_bitmap      = the_reader.LoadImage(the_file + "|Service.BMP");
             // White pixels become fully transparent, and only the remaining pixels (alpha not 0)
             // are painted black in the shadow copy.
             the_bitmap.MakeTransparent(Color.White);
@@ -237,11 +237,11 @@ namespace Library
 
       private void Wait()
       {
-         long time1 = DateTime.Now.Ticks;
+         long start = DateTime.Now.Ticks;
 
          // DateTime ticks are 100 ns each, so 50 ticks is about 5 microseconds; each fade step
          // pumps the message queue at least once so the new opacity gets painted.
-         while((DateTime.Now.Ticks - time1) < 50)
+         while((DateTime.Now.Ticks - start) < 50)
          {
             Application.DoEvents();
          }
@@ -291,10 +291,7 @@ namespace Library
 
    public enum ProxyMode
    {
-      UseLocal   = 0,
-      UseService = 1,
-      Local      = UseLocal,
-      Service    = UseService,
-      Svc        = UseService,
+      Local   = 0,
+      Service = 1,
    }
 }
