@@ -307,8 +307,8 @@ namespace Library
 			builder.Provider = "Microsoft.Jet.OLEDB.4.0";
 			builder.DataSource = file;
 			builder["Extended Properties"] = "Excel 8.0";
-			string provider = builder.ConnectionString;
-			OleDbConnection c = new OleDbConnection(provider);
+			string connection = builder.ConnectionString;
+			OleDbConnection c = new OleDbConnection(connection);
 			c.Open();
 			try
 			{
@@ -336,7 +336,7 @@ namespace Library
 					// Only rows typed TABLE are read as sheets.
 					if (d.Rows[i].ItemArray[typeIndex].ToString() == "TABLE") list.Add(d.Rows[i].ItemArray[nameIndex].ToString());
 				}
-				GetColumns(provider, list);
+				GetColumns(connection, list);
 			}
 			finally
 			{
@@ -344,9 +344,9 @@ namespace Library
 			}
 		}
 	
-		private void GetColumns(string provider, ArrayList list)
+		private void GetColumns(string connection, ArrayList list)
 		{
-			OleDbConnection c = new OleDbConnection(provider);
+			OleDbConnection c = new OleDbConnection(connection);
 			c.Open();
 			try
 			{
