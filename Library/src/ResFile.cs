@@ -475,14 +475,7 @@ namespace Library
 
       // The entry is marked with the compression its bytes were written with, even when LZW
       // leaves the size unchanged.
-      if (c == ResCompress.None)
-      {
-        e.Compress = (byte)ResCompress.None;
-      }
-      else
-      {
-        e.Compress = (byte)c;
-      }
+      e.Compress = (byte)c;
 
       F.Close();
     }

@@ -21,8 +21,7 @@ namespace Library
     { get
       {
         // Name field, 8-byte date, SizeOut, SizeIn, CRC as 32-bit ints, and one compression byte.
-        int Dummy = ResFileDirName.Length + 8 + 4 + 4 + 4 + 1;
-        return Dummy;
+        return ResFileDirName.Length + 8 + 4 + 4 + 4 + 1;
       }
     }
 

@@ -9,8 +9,7 @@ namespace Library
     public static int Length
     { get
       {
-        int Dummy = 16 + 8;
-        return Dummy;
+        return 16 + 8;
       }
     }
 

@@ -21,24 +21,24 @@ namespace Library
     public void Read(FileStream F)
     {
       Directory.Clear();
-      long I = F.Length;
-      I -= 4;
-      F.Seek(I, SeekOrigin.Begin);
-      int J = ByteStream.GetInt32(F);
+      long Pos = F.Length;
+      Pos -= 4;
+      F.Seek(Pos, SeekOrigin.Begin);
+      int Count = ByteStream.GetInt32(F);
 
       // The count cannot exceed the number of whole entries that fit before the count field.
-      if ((J < 0) || (J > I / ResFileDirEntry.Length))
+      if ((Count < 0) || (Count > Pos / ResFileDirEntry.Length))
       {
         throw new Exception("Library.ResFileDir - Invalid resource file directory");
       }
 
-      if (J != 0)
+      if (Count != 0)
       {
         // Entries are stored back to back immediately before the count.
-        I -= J*ResFileDirEntry.Length;
-        F.Seek(I, SeekOrigin.Begin);
+        Pos -= Count*ResFileDirEntry.Length;
+        F.Seek(Pos, SeekOrigin.Begin);
 
-        for (int P=0; P<J; P++)
+        for (int P=0; P<Count; P++)
         {
           ResFileDirEntry E = new ResFileDirEntry();
           E.Read(F);
@@ -49,11 +49,11 @@ namespace Library
 
     public void Write(FileStream F)
     {
-      int I = Directory.Count;
+      int Count = Directory.Count;
 
-      if (I != 0)
+      if (Count != 0)
       {
-        for (int J=0; J<I; J++)
+        for (int J=0; J<Count; J++)
         {
           ResFileDirEntry E = (ResFileDirEntry)Directory[J];
           E.Write(F);
@@ -61,7 +61,7 @@ namespace Library
       }
 
       // Written even when empty, so a fresh archive still ends with a count of zero.
-      ByteStream.PutInt32(F, I);
+      ByteStream.PutInt32(F, Count);
     }
   }
 }

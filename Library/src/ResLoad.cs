@@ -132,7 +132,7 @@ namespace Library
               P2 -= D * ResFileDirEntry.Length;
 
               F.Seek(P2, SeekOrigin.Begin);
-              bool E = true;
+              bool NotFound = true;
 
               for (int I=0; I<D; I++)
               {
@@ -178,7 +178,7 @@ namespace Library
                     }
                   }
 
-                  E = false;
+                  NotFound = false;
                   break;
                 }
 
@@ -186,7 +186,7 @@ namespace Library
                 P1 += ER.SizeIn;
               }
 
-              if (E)
+              if (NotFound)
               {
                 throw new Exception("Library.ResLoad - Link \"" + S + "\" not found");
               }
