@@ -40,7 +40,7 @@ namespace Library {
 		}
 
 		public bool Changed(DateTime d) {
-			bool b = false;
+			bool changed = false;
 			DateTime date = d.Date;
 			DateTime dop = DateTime.Today;
 			int last = CalculateAge(date, dop, 0);
@@ -51,20 +51,20 @@ namespace Library {
 				DOB = date;
 				AgeLast = last;
 				AgeNearest = near;
-				b = true;
+				changed = true;
 			}
-			return b;
+			return changed;
 		}
 
 		public bool Changed(int a) {
-			bool b = false;
+			bool changed = false;
 			// Setting an age directly makes last and nearest equal.
 			if(AgeLast != a || AgeNearest != a) {
 				AgeLast = a;
 				AgeNearest = a;
-				b = true;
+				changed = true;
 			}
-			return b;
+			return changed;
 		}
 
 		protected virtual int CalculateAge(DateTime dob, DateTime dop, int mode) {
@@ -109,13 +109,13 @@ namespace Library {
 		}
 
 		public bool Changed(StateItem the_state) {
-			bool b = false;
+			bool changed = false;
 			if(StateCode != the_state.StateCode || StateName != the_state.StateName) {
 				StateCode = the_state.StateCode;
 				StateName = the_state.StateName;
-				b = true;
+				changed = true;
 			}
-			return b;
+			return changed;
 		}
 
 		public int GetStateIndex(ComboBox drop, string s_code) {
