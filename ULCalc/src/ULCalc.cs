@@ -682,7 +682,7 @@ namespace ULCalc
 
 					// Binary search between 0 and 2^30
 					int count = 30;
-					decimal delta = (decimal) (double) Math.Pow( 2.0, (double) count ) / 100.0M;
+					decimal delta = (decimal) Math.Pow( 2.0, count ) / 100.0M;
 
 					decimal amount = 0.0M;
 
@@ -954,7 +954,7 @@ namespace ULCalc
 			int count = 30;
 			// Starting step 2^30/100 = 10737418.24. After 30 halvings the final move is about
 			// 0.01.
-			decimal delta = (decimal) (double) Math.Pow( 2.0, (double) count ) / 100.0M;
+			decimal delta = (decimal) Math.Pow( 2.0, count ) / 100.0M;
 
 			decimal[] backup_mp = new decimal[100];
 			decimal[] backup_mw = new decimal[100];
