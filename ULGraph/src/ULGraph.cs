@@ -36,8 +36,8 @@ namespace ULGraph
 		public override void DoGraph(ProdProfile Profile,Packet DataPerson,Packet DataIn,Packet DataOut,Packet DataOption,Graph TheGraph)
 		{
 			int Index;
-			string Temp;
-			string Temps;
+			string GraphName;
+			string GraphList;
 
 			// Reset first so series, titles and colours from an earlier chart on the same Graph
 			// object do not carry over.
@@ -51,22 +51,22 @@ namespace ULGraph
 			TheGraph.LegendX=0.8F;
 			TheGraph.LegendY=0.15F;
 
-			Temp=DataOption.GetString("Graph").Trim();
-			if (Temp.Length > 0)
+			GraphName=DataOption.GetString("Graph").Trim();
+			if (GraphName.Length > 0)
 			{
-				Temps=DataOut.GetString("GraphList").Trim();
-				if (Temps.Length > 0)
+				GraphList=DataOut.GetString("GraphList").Trim();
+				if (GraphList.Length > 0)
 				{
 					// Split does not trim, so a list like "A, B" only matches "A"; the requested
 					// name is trimmed but list entries are not.
-					if (Array.IndexOf(Temps.ToUpper().Split(','),Temp.ToUpper()) == -1)
+					if (Array.IndexOf(GraphList.ToUpper().Split(','),GraphName.ToUpper()) == -1)
 					{
-						throw(new Exception("Graph \""+Temp+"\" not available"));
+						throw(new Exception("Graph \""+GraphName+"\" not available"));
 					}
 				}
 				else
 				{
-					throw(new Exception("Graph \""+Temp+"\" not available"));
+					throw(new Exception("Graph \""+GraphName+"\" not available"));
 				}
 			}
 			else
@@ -103,7 +103,7 @@ namespace ULGraph
 			string Description=string.Empty;
 			// A name that passes the GraphList check but matches no case here plots no series and
 			// leaves the description empty.
-			switch (Temp.ToUpper())
+			switch (GraphName.ToUpper())
 			{
 				case "ACCOUNTVALUE":
 					TheGraph.DataAdd("Guaranteed Value",AgeStart+1,ILapse,Color.FromArgb(255,96,255),2);
