@@ -72,8 +72,8 @@ namespace ULPrint
             string S;
             string T;
 
-            ArrayList AL;
-            ArrayList AT;
+            ArrayList ChangeList;
+            ArrayList TempList;
             ResLoad ResLoad;
             string ResName;
             Template Template;
@@ -102,13 +102,13 @@ namespace ULPrint
             Graph TheGraph;
             Packet GraphOptions;
             string GraphTemp;
-            bool K_FLAG;
+            bool P_FLAG;
             bool W_FLAG;
             bool L_FLAG;
             int OffsetIAR;
 
-            AL=new ArrayList();
-            AT=new ArrayList();
+            ChangeList=new ArrayList();
+            TempList=new ArrayList();
 
             this.PagePre = 0;
             this.PagePost = 0;
@@ -141,7 +141,7 @@ namespace ULPrint
             ResLoad = new ResLoad();
             ResName = "DRASALOR_UL.NETRes";
             FileTemp=Path.GetTempFileName();
-            AT.Add(FileTemp);
+            TempList.Add(FileTemp);
 
             ResLoad.Extract(this.RPath + ResName + "|" + Profile.GetString("FileText") + ".RTF"
                  ,FileTemp);
@@ -150,7 +150,7 @@ namespace ULPrint
             Template.FileRead(FileTemp);
 
             FileTemp = Path.GetTempFileName();
-            AT.Add(FileTemp);
+            TempList.Add(FileTemp);
 
             ResLoad.Extract(this.RPath + ResName + "|Logo.GIF"
                 ,FileTemp);
@@ -227,7 +227,7 @@ namespace ULPrint
                     Template.SubToken("$FlatAmount", TextForm.SetDollar(FlatAmount, 2));
                     Template.SubToken("$FlatYears", TextForm.SetInteger(FlatYears));
 
-                    AL.Add("At Insured's age " + (AgeStart + FlatYears).ToString()
+                    ChangeList.Add("At Insured's age " + (AgeStart + FlatYears).ToString()
                         + " the Flat Extra wil expire");
                 }
             }
@@ -291,7 +291,7 @@ namespace ULPrint
                     Template.SubToken("$ADBExtra", arWPExtra[ADBExtra]);
                 }
 
-                AL.Add("At Insured's age " + Profile.GetInt32("ADB().Expire").ToString()
+                ChangeList.Add("At Insured's age " + Profile.GetInt32("ADB().Expire").ToString()
                     + " ADB will expire");
             }
 
@@ -305,7 +305,7 @@ namespace ULPrint
                     Template.SubToken("$WPExtra", arWPExtra[WPExtra]);
                 }
 
-                AL.Add("At Insured's age " + Profile.GetInt32("WP().Expire").ToString()
+                ChangeList.Add("At Insured's age " + Profile.GetInt32("WP().Expire").ToString()
                     + " WC will expire");
             }
 
@@ -322,7 +322,7 @@ namespace ULPrint
                 Template.SubToken("$CRAmount", TextForm.SetDollar(CRAmount, 0));
                 Template.SubToken("$CRUnitAmount", TextForm.SetDollar(UnitAmount, 2));
 
-                AL.Add("At Insured's age " + Profile.GetInt32("CR().Expire").ToString()
+                ChangeList.Add("At Insured's age " + Profile.GetInt32("CR().Expire").ToString()
                     + " CLTR will expire");
             }
 
@@ -336,7 +336,7 @@ namespace ULPrint
                 Template.SubToken("$TRAmount", TextForm.SetDollar(TRAmount, 0));
                 Template.SubToken("$TRExpire", Expire.ToString());
 
-                AL.Add("At Insured's age " + Expire.ToString()
+                ChangeList.Add("At Insured's age " + Expire.ToString()
                     + " owner requests deletion of Term Rider");
             }
 
@@ -352,7 +352,7 @@ namespace ULPrint
                 if (DBA != DataIn.GetDecimal("DBA", I))
                 {
                     DBA = DataIn.GetDecimal("DBA", I);
-                    AL.Add("At Insured's age " + I.ToString()
+                    ChangeList.Add("At Insured's age " + I.ToString()
                         + " owner applies for Specified Amount change to "
                         + TextForm.SetDollar(DBA, 0));
                 }
@@ -367,7 +367,7 @@ namespace ULPrint
                 if (DBO != DataIn.GetInt32("DBO", I))
                 {
                     DBO = DataIn.GetInt32("DBO", I);
-                    AL.Add("At Insured's age " + I.ToString()
+                    ChangeList.Add("At Insured's age " + I.ToString()
                         + " owner applies for Death Benefit Option change to "
                         + TextForm.SetInteger(DBO));
                 }
@@ -384,7 +384,7 @@ namespace ULPrint
                 if (FlatAmount != DataOut.GetDecimal("MP", I))
                 {
                     FlatAmount = DataOut.GetDecimal("MP", I);
-                    AL.Add("At Insured's age " + I.ToString()
+                    ChangeList.Add("At Insured's age " + I.ToString()
                         + " the Modal Premium changes to "
                         + TextForm.SetDollar(FlatAmount, 2));
                 }
@@ -399,7 +399,7 @@ namespace ULPrint
                 if (FlatAmount != DataOut.GetDecimal("AW", I))
                 {
                     FlatAmount = DataOut.GetDecimal("AW", I);
-                    AL.Add("At Insured's age " + I.ToString()
+                    ChangeList.Add("At Insured's age " + I.ToString()
                         + " owner requests an annual Withdrawal of "
                         + TextForm.SetDollar(FlatAmount, 2));
                 }
@@ -414,7 +414,7 @@ namespace ULPrint
                 if (FlatAmount != DataOut.GetDecimal("AL", I))
                 {
                     FlatAmount = DataOut.GetDecimal("AL", I);
-                    AL.Add("At Insured's age " + I.ToString()
+                    ChangeList.Add("At Insured's age " + I.ToString()
                         + " owner requests an annual Loan of "
                         + TextForm.SetDollar(FlatAmount, 2));
                 }
@@ -455,7 +455,7 @@ namespace ULPrint
                     // expiry age, moved onto the insured's age scale. Example: AgeStart 40, AIR
                     // age 35 and a rider expiry of 65 give 40 + 30 = 70, capped by AIR().Expire.
                     Expire = Math.Min(Profile.GetInt32("AIR().Expire"), AgeStart + (Profile.GetInt32("AIR().AgeRider().Expire") - K));
-                    AL.Add("At Insured's age " + Expire.ToString() + " "
+                    ChangeList.Add("At Insured's age " + Expire.ToString() + " "
                         + arRank[I] + " AIR will expire");
 
                     Template.SubToken(S + "Age", TextForm.SetInteger(K));
@@ -474,7 +474,7 @@ namespace ULPrint
                         }
 
                         Expire = Math.Min(Profile.GetInt32("AIR().Expire"), AgeStart + (Profile.GetInt32("AIR().ADB().Expire") - K));
-                        AL.Add("At Insured's age " + Expire.ToString() + " "
+                        ChangeList.Add("At Insured's age " + Expire.ToString() + " "
                             + arRank[I] + " AIR ADB will expire");
                     }
 
@@ -504,7 +504,7 @@ namespace ULPrint
                             Template.SubToken(S + "FlatAmount", TextForm.SetDollar(FlatAmount, 2));
                             Template.SubToken(S + "FlatYears", TextForm.SetInteger(FlatYears));
 
-                            AL.Add("At " + arRank[I] + " AIR's age "
+                            ChangeList.Add("At " + arRank[I] + " AIR's age "
                                 + (K + FlatYears).ToString() + " " + arRank[I] + " AIR Flat Extra wil expire");
                         }
                     }
@@ -521,7 +521,7 @@ namespace ULPrint
                         if (DBA != PAIR.GetDecimal("DBA", L))
                         {
                             DBA = PAIR.GetDecimal("DBA", L);
-                            AL.Add("At " + arRank[I] + " AIR's age " + L.ToString()
+                            ChangeList.Add("At " + arRank[I] + " AIR's age " + L.ToString()
                                 + " owner applies for Specified Amount change to "
                                 + TextForm.SetDollar(DBA, 0));
                         }
@@ -546,7 +546,7 @@ namespace ULPrint
 
             // The count is taken after every change list entry has been added, including those for
             // the AIR entries.
-            K = AL.Count;
+            K = ChangeList.Count;
 
             if(K > 0)
             {
@@ -620,7 +620,7 @@ namespace ULPrint
                      ProdGraphLoad.Invoke(this.RPath, Profile.GetString("ObjGraph")
                         , Profile, DataPerson, DataIn, DataOut, GraphOptions, TheGraph);
                      GraphTemp = Path.GetTempFileName();
-                     AT.Add(GraphTemp);
+                     TempList.Add(GraphTemp);
                      // Each graph is rendered at 320 by 240 and saved as a bitmap to a temporary
                      // file that the template then refers to.
                      TheGraph.Draw(320, 240).Save(GraphTemp, System.Drawing.Imaging.ImageFormat.Bmp);
@@ -638,7 +638,7 @@ namespace ULPrint
             // an empty graph list does not count.
             if (!PageFlag)
             {
-               foreach (string Temp in AT) File.Delete(Temp);
+               foreach (string Temp in TempList) File.Delete(Temp);
                throw new Exception("Empty output (\"PageCover\", \"PageLedger\", \"PageGraph\" all off)");
             }
 
@@ -646,7 +646,7 @@ namespace ULPrint
 
             Template.SubToken("$FilePath", RPath.Replace("\\", "\\\\"));
 
-            K_FLAG = false;
+            P_FLAG = false;
             W_FLAG = false;
             L_FLAG = false;
 
@@ -657,7 +657,7 @@ namespace ULPrint
             {
                 if (DataOut.GetDecimal("AP", I) > 0)
                 {
-                    K_FLAG = true;
+                    P_FLAG = true;
                 }
                 if (DataOut.GetDecimal("AW", I) > 0)
                 {
@@ -669,7 +669,7 @@ namespace ULPrint
                 }
             }
 
-            if (K_FLAG)
+            if (P_FLAG)
             {
                 Template.SubToken("$GKeyP", String.Empty);
             }
@@ -682,7 +682,7 @@ namespace ULPrint
                 Template.SubToken("$GKeyL", String.Empty);
             }
 
-            K_FLAG = false;
+            P_FLAG = false;
             W_FLAG = false;
             L_FLAG = false;
 
@@ -690,7 +690,7 @@ namespace ULPrint
             {
                 if (DataOut.GetDecimal("AP", I) > 0)
                 {
-                    K_FLAG = true;
+                    P_FLAG = true;
                 }
                 if (DataOut.GetDecimal("AW", I) > 0)
                 {
@@ -702,7 +702,7 @@ namespace ULPrint
                 }
             }
 
-            if (K_FLAG)
+            if (P_FLAG)
             {
                 Template.SubToken("$IKeyP", String.Empty);
             }
@@ -722,7 +722,7 @@ namespace ULPrint
 
             // ---- Substitute change list ----
 
-            K = AL.Count;
+            K = ChangeList.Count;
 
             if(K > 0)
             {
@@ -730,7 +730,7 @@ namespace ULPrint
 
                 for(I = 0; I < K; I++)
                 {
-                    Template.TableEntry((string)AL[I]);
+                    Template.TableEntry((string)ChangeList[I]);
                 }
 
                 // The change list is filled in only when at least one entry exists; otherwise the
@@ -978,12 +978,12 @@ namespace ULPrint
                 TheCanvas.NewParagraph();
             }
 
-            // All temporary files collected in AT are removed once the canvas holds the rendered
-            // output.
-            J = AT.Count;
+            // All temporary files collected in TempList are removed once the canvas holds the
+            // rendered output.
+            J = TempList.Count;
             for (I = 0; I < J; I++)
             {
-                File.Delete((string)AT[I]);
+                File.Delete((string)TempList[I]);
             }
         }
 
