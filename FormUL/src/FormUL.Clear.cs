@@ -19,16 +19,16 @@ public partial class FormUL : ProdForm
 	  if( CheckAutoAmount.Checked )
 	  {
 	    decimal db_amount;
-		int db_cycle;
+		int db_option;
 	    int ix;
 	    db_amount = 0;
 		// The cycle at AgeStart is kept and copied across the range, so only the amounts go to
 		// zero; AgeStop itself is left untouched.
-		db_cycle = DBO[AgeStart];
+		db_option = DBO[AgeStart];
 	    for( ix = AgeStart; ix < AgeStop; ix++ )
 	    {
 	      DBA[ix] = db_amount;
-		  DBO[ix] = db_cycle;
+		  DBO[ix] = db_option;
 	    }
 	  // Update database grid
 	    ShowArrayDB();

@@ -520,7 +520,7 @@ namespace FormUL {
 
 		private void GraphNameSet(ArrayList control, string gname) {
 			int k, k_high = control.Count;
-			bool done = true;
+			bool not_found = true;
 			// The wanted graph is kept only if its button is enabled. Otherwise, or when the name
 			// is empty or not found, the first enabled button is chosen, and if none is enabled,
 			// none is checked.
@@ -530,13 +530,13 @@ namespace FormUL {
 					if (String.Compare((string)r.Tag, gname, true) == 0) {
 						if (r.Enabled) {
 							r.Checked = true;
-							done = false;
+							not_found = false;
 						}
 						break;
 					}
 				}
 			}
-			if (done) {
+			if (not_found) {
 				for (k = 0; k < k_high; ++k) {
 					RadioButton r = (RadioButton)control[k];
 					if (r.Enabled) {

@@ -127,17 +127,13 @@ namespace FormUL
 			coverage.OutlayView.Reset(AgeStart,AgeStop-1);
 			
 			SortedList list = new SortedList();
-			// The list is new and already empty, so this Clear changes nothing; the Clear before
-			// the second column is the one that matters, because the list is shared between
-			// columns.
-			list.Clear();
 			coverage.OutlayView.Add(new string[]  {"Death"   , "Benefit", "Amount"}, 1, 0, list);
 			
+			// The list is shared between the columns, so it is cleared before the second one.
 			list.Clear();
-			// These entries are the codes written into DBO: 1 is Basic and 2 is Deluxe, matching
-			// the option radio buttons.
-			list["Basic"  ] = new Decimal(1);
-			list["Deluxe" ] = new Decimal(2);
+			// These entries are the codes written into DBO, matching the option radio buttons.
+			list["Basic"  ] = new Decimal(OptionType.Basic);
+			list["Deluxe" ] = new Decimal(OptionType.Deluxe);
 			coverage.OutlayView.Add(new string[]  {"Death"  , "Benefit", "Option"}, 0, 0, list);
 			
 			for (int ii = AgeStart; ii < AgeStop; ii++)
@@ -632,7 +628,7 @@ namespace FormUL
 			if (RadioOptionBasic.Checked)
 				{
 				for (int ii = AgeStart; ii < AgeStop; ii++)
-					DBO[ii] = 1;
+					DBO[ii] = OptionType.Basic;
 				}
 			NoAuto();
 			}
@@ -642,7 +638,7 @@ namespace FormUL
 			if (RadioOptionDeluxe.Checked)
 				{
 				for (int ii = AgeStart; ii < AgeStop; ii++)
-					DBO[ii] = 2;
+					DBO[ii] = OptionType.Deluxe;
 				}
 			NoAuto();
 			}
@@ -966,7 +962,7 @@ namespace FormUL
 			ResolveSizer();
 			}
 
-		private void MainViewSizeSmall_Click(object sender, System.EventArgs de)
+		private void MainViewSizeSmall_Click(object sender, System.EventArgs e)
 			{
 			Init.TokenSet("FontSize",1);
 			ResolveSizer();

@@ -37,7 +37,6 @@ namespace FormUL
         string prodClass = Profile.GetString("Class");
         if (prodClass == "UL")
         {
-          Profile.GetString("Type");
           bool save = true;
           // Validate the proposed effectivity interval
           object dateOn = Profile.GetData("DateOn");
@@ -641,16 +640,16 @@ namespace FormUL
               decimal ans = DataFind.GetDecimal("DBA");
               decimal limit = MinimumAmount(AgeStart);
               // The solved amount is clamped between the product minimum and 10,000,000. For
-              // example, 30,000 for a ULP client aged 60 becomes 25,000? No: 30,000 is above
-              // 25,000 and stays as is, while 20,000 is raised to 25,000.
-              decimal factor = 10000000;
+              // example, for a ULP client aged 60, 30,000 stays as it is while 20,000 is raised to
+              // 25,000.
+              decimal maximum = 10000000;
               if (ans < limit)
               {
                 ans = limit;
               }
-              if (ans > factor)
+              if (ans > maximum)
               {
-                ans = factor;
+                ans = maximum;
               }
               // The same amount is written for every year from AgeStart up to AgeStop minus one.
               for (int k = AgeStart; k < AgeStop; k++)
@@ -975,7 +974,7 @@ namespace FormUL
             TheCanvas.Reset(printer);
             // The print module runs only when at least one page is chosen. With no pages the
             // canvas is still reset and the output is marked valid.
-            if (DataOptPrint.GetInt32("PageCover") == 1 || DataOptPrint.GetInt32("PageLedger") == 1 || DataOptPrint.GetInt32("PageGraph") == 1)
+            if (DataOptPrint.GetInt32("PageCover") == TriTest.True || DataOptPrint.GetInt32("PageLedger") == TriTest.True || DataOptPrint.GetInt32("PageGraph") == TriTest.True)
             {
               if (p_mode == ProxyMode.Service)
               {

@@ -659,15 +659,15 @@ private System.Windows.Forms.MenuItem MainHelpLine0;
 		/// </summary>
 		private void StoreLoad()
 		{
-			string Variable = FileStore.Select(this,TheStore.FileDir,TheStore.FilePrefix);
+			string Selection = FileStore.Select(this,TheStore.FileDir,TheStore.FilePrefix);
 			// An empty selection means the user cancelled, and the current data is kept.
-			if (Variable.Length > 0)
+			if (Selection.Length > 0)
 			{
 				StoreReset();
 				ArrayList ArrayVar = new ArrayList();
 				try
 				{
-					TheStore.FileName = Variable;
+					TheStore.FileName = Selection;
 					ArrayVar = FileStore.Load(TheStore.FileDir,TheStore.FilePrefix,TheStore.FileName);
 				}
 				catch (System.Exception StoreError)
@@ -693,8 +693,8 @@ private System.Windows.Forms.MenuItem MainHelpLine0;
 			string Buffer = DataPerson.GetString("ClientNameReverse");
 			for (int i=0; i<Buffer.Length; i++)
 			{
-				char Char = Buffer[i];
-				switch (Char)
+				char Letter = Buffer[i];
+				switch (Letter)
 				{
 					case ('!'):
 						break;
@@ -719,44 +719,44 @@ private System.Windows.Forms.MenuItem MainHelpLine0;
 					case ('+'):
 						break;
 					case (','):
-						TheStore.FileName = TheStore.FileName+Char;
+						TheStore.FileName = TheStore.FileName+Letter;
 						break;
 					case ('-'):
-						TheStore.FileName = TheStore.FileName+Char;
+						TheStore.FileName = TheStore.FileName+Letter;
 						break;
 					case ('.'):
 						break;
 					case ('/'):
 						break;
 					case ('0'):
-						TheStore.FileName = TheStore.FileName+Char;
+						TheStore.FileName = TheStore.FileName+Letter;
 						break;
 					case ('1'):
-						TheStore.FileName = TheStore.FileName+Char;
+						TheStore.FileName = TheStore.FileName+Letter;
 						break;
 					case ('2'):
-						TheStore.FileName = TheStore.FileName+Char;
+						TheStore.FileName = TheStore.FileName+Letter;
 						break;
 					case ('3'):
-						TheStore.FileName = TheStore.FileName+Char;
+						TheStore.FileName = TheStore.FileName+Letter;
 						break;
 					case ('4'):
-						TheStore.FileName = TheStore.FileName+Char;
+						TheStore.FileName = TheStore.FileName+Letter;
 						break;
 					case ('5'):
-						TheStore.FileName = TheStore.FileName+Char;
+						TheStore.FileName = TheStore.FileName+Letter;
 						break;
 					case ('6'):
-						TheStore.FileName = TheStore.FileName+Char;
+						TheStore.FileName = TheStore.FileName+Letter;
 						break;
 					case ('7'):
-						TheStore.FileName = TheStore.FileName+Char;
+						TheStore.FileName = TheStore.FileName+Letter;
 						break;
 					case ('8'):
-						TheStore.FileName = TheStore.FileName+Char;
+						TheStore.FileName = TheStore.FileName+Letter;
 						break;
 					case ('9'):
-						TheStore.FileName = TheStore.FileName+Char;
+						TheStore.FileName = TheStore.FileName+Letter;
 						break;
 					case (':'):
 						break;
@@ -791,7 +791,7 @@ private System.Windows.Forms.MenuItem MainHelpLine0;
 					case ('~'):
 						break;
 					default:
-						TheStore.FileName = TheStore.FileName+Char;
+						TheStore.FileName = TheStore.FileName+Letter;
 						break;
 				}
 			}
