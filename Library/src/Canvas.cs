@@ -910,10 +910,10 @@ public partial class Canvas
 		image.sdraw.Height = sy;
 
 		// Compute CRC
-		BitmapData @lock = bshow.LockBits(new Rectangle(Point.Empty,bshow.Size),ImageLockMode.ReadOnly,PixelFormat.Format32bppArgb);
+		BitmapData locked = bshow.LockBits(new Rectangle(Point.Empty,bshow.Size),ImageLockMode.ReadOnly,PixelFormat.Format32bppArgb);
 		int plen = bshow.Size.Width * bshow.Size.Height * 4;
-		byte[] data = (byte[])Pointer.GetByte(@lock.Scan0,plen);
-		bshow.UnlockBits(@lock);
+		byte[] data = (byte[])Pointer.GetByte(locked.Scan0,plen);
+		bshow.UnlockBits(locked);
 		CRC16 enc = new CRC16();
 		enc.Start();
 		enc.DoData(data,plen);
@@ -2000,10 +2000,10 @@ public partial class Canvas
 				if(data == null)
 				{
 					// Convert
-					BitmapData @lock = bitmap.LockBits(new Rectangle(Point.Empty,bitmap.Size),ImageLockMode.ReadOnly,PixelFormat.Format32bppArgb);
+					BitmapData locked = bitmap.LockBits(new Rectangle(Point.Empty,bitmap.Size),ImageLockMode.ReadOnly,PixelFormat.Format32bppArgb);
 					int total = iwidth * iheight;
-					int[] image_raw2 = (int[])Pointer.GetInt32(@lock.Scan0,total);
-					image.bshow.UnlockBits(@lock);
+					int[] pixels = (int[])Pointer.GetInt32(locked.Scan0,total);
+					image.bshow.UnlockBits(locked);
 
 					// Reduce to 24-bit
 					PDF_Table table = new PDF_Table();
@@ -2020,7 +2020,7 @@ public partial class Canvas
 					int outb = 0;
 					for(j=0;j<total;j++)
 					{
-						int impixel = image_raw2[j];
+						int impixel = pixels[j];
 						for(int p=0;p<3;p++)
 						{
 							// Pulls red, green and blue from the 32-bit ARGB pixel by shifting 16,
